@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Parameterless callback with no result data.
+/// </summary>
+public delegate void UserChannelDidConfirmed ();

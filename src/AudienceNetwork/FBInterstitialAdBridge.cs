@@ -1,5 +1,3 @@
-using AOT;
-
 namespace AudienceNetwork
 {
     /// <summary>

@@ -89,8 +89,6 @@ namespace StoneBlast
 
         public void LoadGameData()
         {
-            CurrentLevel = 14;
-
             Singleton<StoneBlastDataManager>.Instance.LoadGameData(CurrentLevel);
             Singleton<StoneBlastDataManager>.Instance.loadCloudConfigs();
 

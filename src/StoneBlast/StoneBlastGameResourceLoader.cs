@@ -24,7 +24,7 @@ namespace StoneBlast{
 				return prefabs [prefabPath];
 			}
 			GameObject prefab = Resources.Load<GameObject> (prefabPath);
-			obstaclePrefabs [prefabPath] = prefab;
+			prefabs [prefabPath] = prefab;
 			return prefab;
 
 		}

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using System;
-using Tweens;
 using UnityEngine;
 
 namespace StoneBlast

@@ -53,11 +53,13 @@ namespace UnityEngine
             GameObject g = target as GameObject ?? ((Component)target).gameObject;
             g.transform.root.gameObject.mKeepOnLoad = true;
         }
-        public static T FindObjectOfType<T>() where T : Object
+        /// <summary>Every active one in the scene, in hierarchy order.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
+            List<T> found = new List<T>();
             foreach (GameObject g in Engine.AllSceneObjects())
-                if (g.activeInHierarchy) { T c = g.GetComponent(typeof(T)) as T; if (c != null) return c; }
-            return null;
+                if (g.activeInHierarchy) found.AddRange(g.mComponents.OfType<T>());
+            return found.ToArray();
         }
     }
 
@@ -72,6 +74,10 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
+        public GameObject(string name, params Type[] components) : this(name, false, components.Contains(typeof(RectTransform)))
+        {
+            foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+        }
         internal GameObject(string name, bool asset)
         {
             this.name = name;

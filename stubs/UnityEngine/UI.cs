@@ -168,9 +168,10 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
     }
 
-    public class EventSystem : Behaviour
+    public class EventSystem : MonoBehaviour
     {
         public static EventSystem current { get; set; }
+        void OnEnable() { current = this; }
         /// <summary>No UI is laid out here, so a raycast meets nothing.</summary>
         public void RaycastAll(PointerEventData eventDataPosition, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
     }

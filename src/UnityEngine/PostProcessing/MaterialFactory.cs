@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine.Assertions;
 using UnityEngine.Rendering;
 
 namespace UnityEngine.PostProcessing

@@ -86,6 +86,11 @@ public static class Host
             float off = (v - dir * along).magnitude;
             if (along > 0 && off < bestDistance) { best = c; bestDistance = off; }
         }
+        if (best == null && tag != "EmptyHitCheck" && mLastProjectile is Bullet)
+        {
+            Console.WriteLine("the shot meets no " + tag + ", so it flies on to the EmptyHitCheck trigger");
+            return Hit("EmptyHitCheck");
+        }
         if (best == null) { Console.WriteLine("the shot meets no " + tag); return false; }
         mLastProjectile.gameObject.SendMessage("OnTriggerEnter", best);
         return true;

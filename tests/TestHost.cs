@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -30,5 +31,36 @@ public static class TestHost
         Reset();
         Engine.LoadScene("SBMainScene");
         Host.Wait(4);
+    }
+}
+
+public static class Play
+{
+    public static StoneBlast.StoneBlastGameManager Game { get { return Singleton<StoneBlast.StoneBlastGameManager>.Instance; } }
+
+    public static void Run(params string[] lines)
+    {
+        foreach (string line in lines) Host.Execute(line);
+    }
+
+    /// <summary>The text of the active Text or TextMesh with that object name, or null.</summary>
+    public static string Text(string name)
+    {
+        string line = Host.Show().FirstOrDefault(s => s.StartsWith(name + ": "));
+        return line == null ? null : line.Substring(name.Length + 2).Trim();
+    }
+
+    /// <summary>Fires at every stone left on the current stage, then at its coin, and waits for the next tower.</summary>
+    public static void ClearStage()
+    {
+        Run("fire " + Game.CurrentLevelBuildData.StoneArrangements[Game.CurrentStage].Stones.Count + " Stone", "fire 1 Coin", "wait 5");
+    }
+
+    /// <summary>Clears every stage, then fires at the chest until it opens; the passed view follows in about 3 s.</summary>
+    public static void PassLevel()
+    {
+        while (!Game.IsCurrentBossStage()) ClearStage();
+        Run("fire " + Game.CurrentLevelBuildData.StoneArrangements[Game.CurrentStage].Stones.Count + " Stone",
+            "fire " + Game.GamePlayData.lifeConfig.chest + " Chest", "wait 1");
     }
 }

@@ -58,7 +58,7 @@ namespace UnityEngine
     /// <summary>Kept in one JSON file per user; the host may point FilePath elsewhere.</summary>
     public static class PlayerPrefs
     {
-        public static string FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "StoneBlast", "playerprefs.json");
+        public static string FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".stoneblast", "playerprefs.json");
         static Dictionary<string, string> mValues;
         static string mLoadedFrom;
 

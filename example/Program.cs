@@ -14,7 +14,8 @@ using Object = UnityEngine.Object;
 
 public static class Host
 {
-    public const string FirstScene = "SBMainScene";
+    public const string FirstScene = "SBLaunchScene";
+    static bool mMainSceneLoaded;
     static readonly HashSet<Component> mActiveProjectiles = new HashSet<Component>();
     static Component mLastProjectile;
     static string mFireTag;
@@ -38,6 +39,7 @@ public static class Host
 
     static void mMainScene()
     {
+        mMainSceneLoaded = true;
         new GameObject("EventSystem").AddComponent<EventSystem>();
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
@@ -49,6 +51,23 @@ public static class Host
         GameObject fps = new GameObject("FPS");
         fps.AddComponent<GetFPS>().mtext = fps.AddComponent<Text>();
         new GameObject("GameMain").AddComponent<GameMain>();
+    }
+
+    /// <summary>
+    /// Loads the launch scene and runs frames, paced in real time while its login is under way, until it hands over
+    /// to the main scene (true) or 30 s pass (false).
+    /// </summary>
+    public static bool Launch()
+    {
+        mMainSceneLoaded = false;
+        Engine.LoadScene("SBLaunchScene");
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (!mMainSceneLoaded && DateTime.Now < end)
+        {
+            Frame();
+            System.Threading.Thread.Sleep(1);
+        }
+        return mMainSceneLoaded;
     }
 
     /// <summary>Runs frames for the given seconds, delivering each new shot's meeting while firing.</summary>
@@ -174,7 +193,8 @@ public static class Host
     public static void Run(TextReader input, string firstScene)
     {
         RegisterScenes();
-        Engine.LoadScene(firstScene);
+        if (firstScene == "SBLaunchScene") Console.WriteLine(Launch() ? "launched" : "the launch scene did not hand over");
+        else Engine.LoadScene(firstScene);
         string line;
         while ((line = input.ReadLine()) != null && Execute(line)) { }
     }

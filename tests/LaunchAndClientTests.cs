@@ -1,0 +1,167 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using GiftClient;
+using GiftUnityApp;
+using GiftUnityNetwork;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Runs the rewards server stand-in on a port of this machine; the client reaches it through HTTP_PROXY.</summary>
+public static class RewardsServerProcess
+{
+    public const int Port = 18010;
+    static Process mProcess;
+
+    static RewardsServerProcess()
+    {
+        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Port);
+    }
+
+    public static void Start()
+    {
+        Stop();
+        mProcess = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "RewardsServer.dll") + " --port " + Port) { RedirectStandardOutput = true });
+        while (!mProcess.StandardOutput.ReadLine().Contains("listening")) { }
+    }
+
+    public static void Stop()
+    {
+        if (mProcess == null) return;
+        mProcess.Kill();
+        mProcess.WaitForExit();
+        mProcess = null;
+    }
+}
+
+public class LaunchAndClientTests : IDisposable
+{
+    // Stopping first also sets HTTP_PROXY before any request of this process.
+    public LaunchAndClientTests() { RewardsServerProcess.Stop(); }
+    public void Dispose() { RewardsServerProcess.Stop(); }
+
+    /// <summary>Starts a call and runs frames until it calls back; returns the output or the NetworkError.</summary>
+    static object mAwait(Action<Action<object>> call)
+    {
+        object result = null;
+        bool done = false;
+        call(r => { result = r; done = true; });
+        DateTime end = DateTime.Now.AddSeconds(15);
+        while (!done && DateTime.Now < end) { Engine.Step(); Thread.Sleep(1); }
+        Assert.True(done);
+        return result;
+    }
+
+    static void mLogin()
+    {
+        TestHost.Reset();
+        Client.SetClientName("stone_blast_test");
+        Assert.IsType<LoginAPOutput>(mAwait(back => Client.Login(o => back(o), e => back(e))));
+    }
+
+    [Fact]
+    public void TheLaunchLogsInAndTheGameReadsTheServersConfig()
+    {
+        RewardsServerProcess.Start();
+        TestHost.Reset();
+        Assert.True(Host.Launch());
+        GiftMiscConfig misc = Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config;
+        Assert.Equal(2, misc.level_save_me_times);
+        Assert.Equal(45, misc.level_fail_show_ads_limit_time);
+        Assert.Equal(5, misc.no_ads_frequence);
+        Assert.StartsWith("user-", Singleton<GiftUserInfoCache>.Instance.User.user_id);
+        Host.Wait(1);
+        Assert.Equal("Lv 1", Play.Text("LevelLabel"));
+    }
+
+    [Fact]
+    public void WithoutAServerTheLaunchStillLoadsTheMainSceneOnDefaults()
+    {
+        TestHost.Reset();
+        Assert.True(Host.Launch());
+        Assert.Null(Singleton<GiftUserInfoCache>.Instance.User);
+        Assert.Equal(1, Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.level_save_me_times);
+        NetworkError error = (NetworkError)mAwait(back => Client.SyncTime(o => back(o), e => back(e)));
+        Assert.Equal(0, error.code);
+    }
+
+    [Fact]
+    public void AccountCalls()
+    {
+        RewardsServerProcess.Start();
+        mLogin();
+        Assert.Equal(500, Singleton<GiftUserInfoCache>.Instance.User.coins);
+        LoginAPOutput changed = (LoginAPOutput)mAwait(back => Client.ChangeUT("paid", o => back(o), e => back(e)));
+        Assert.Equal("paid", changed.user.ut);
+        Assert.Equal("paid", Singleton<GiftUserInfoCache>.Instance.User.ut);
+        Assert.IsType<UpdateCurrentUserAPIOutput>(mAwait(back => Client.UpdateCurrentUserInfo("Ann", "ann@example.org", o => back(o), e => back(e))));
+        Assert.IsType<UpdateCurrentUserAPIOutput>(mAwait(back => Client.UpdateCurrentUserCustomGroup("groupB", o => back(o), e => back(e))));
+        Assert.Equal(400, ((NetworkError)mAwait(back => Client.UpdateCurrentUserInfo(null, null, o => back(o), e => back(e)))).code);
+    }
+
+    [Fact]
+    public void CoinCalls()
+    {
+        RewardsServerProcess.Start();
+        mLogin();
+        mAwait(back => Client.DeductCoins(100, "test", o => back(o), e => back(e)));
+        Assert.Equal(400, Singleton<GiftUserInfoCache>.Instance.User.coins);
+        Assert.Equal(402, ((NetworkError)mAwait(back => Client.DeductCoins(100000, "test", o => back(o), e => back(e)))).code);
+        mAwait(back => Client.WatchVideoForBonus(50, o => back(o), e => back(e)));
+        Assert.Equal(450, Singleton<GiftUserInfoCache>.Instance.User.coins);
+        GiftIAPProductInfo product = new GiftIAPProductInfo { sku = "no_ads", productId = "stone_blast_no_ads", transactionId = "t-1", price = 1.99, base64Receipt = "cmVjZWlwdA==" };
+        Assert.IsType<GiftShopPurchaseAPIOutput>(mAwait(back => Client.CommitIAPPurchase(product, o => back(o), e => back(e))));
+        Assert.IsType<GiftShopPurchaseAPIOutput>(mAwait(back => Client.CommitIAPPurchase(product, o => back(o), e => back(e), false)));
+        Assert.Equal(409, ((NetworkError)mAwait(back => Client.CommitIAPPurchase(product, o => back(o), e => back(e), false))).code);
+    }
+
+    [Fact]
+    public void EventAndLeaderboardCalls()
+    {
+        RewardsServerProcess.Start();
+        mLogin();
+        Assert.Equal(404, ((NetworkError)mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e)))).code);
+        Assert.IsType<EventUpdateScoreAPIOutput>(mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "12", "K", o => back(o), e => back(e))));
+        Assert.IsType<EventUpdateScoreAPIOutput>(mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "3", "", o => back(o), e => back(e), "day 1")));
+        Assert.IsType<EventFeedsAPIOutput>(mAwait(back => Client.FetchGameEventInfo(o => back(o), e => back(e))));
+        Assert.IsType<LeaderBoardAPIOutput>(mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e))));
+        Assert.IsType<LeaderBoardAPIOutput>(mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e), "day 1")));
+        Assert.Equal(404, ((NetworkError)mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e), "day 2"))).code);
+        Assert.Equal(400, ((NetworkError)mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "x", "K", o => back(o), e => back(e)))).code);
+    }
+
+    [Fact]
+    public void CardAndWalletCalls()
+    {
+        RewardsServerProcess.Start();
+        mLogin();
+        mAwait(back => Client.WatchVideoForBonus(20000, o => back(o), e => back(e)));
+        mAwait(back => Client.RefreshRedeemAndWalletCard(o => back(o), e => back(e)));
+        GiftCardsDataCache cache = Singleton<GiftCardsDataCache>.Instance;
+        Assert.NotEmpty(cache.Currencies);
+        Assert.NotEmpty(cache.CardTypes);
+        GiftCardItem card = cache.Cards[0];
+        mAwait(back => Client.RedeemCard(card.card_type, card.worth, card.currency, o => back(o), e => back(e)));
+        Assert.True(Singleton<GiftUserInfoCache>.Instance.User.coins < 20500);
+        GiftWalletCardItem redeemed = Assert.Single(cache.Wallet);
+        Assert.Equal(card.card_type, redeemed.card_type);
+        mAwait(back => Client.FetchWalletCardCode(redeemed.card_timestamp, o => back(o), e => back(e)));
+        Assert.Equal("claimed", Assert.Single(cache.Wallet).status);
+        Assert.False(string.IsNullOrEmpty(cache.Wallet[0].claim_code));
+        Assert.Equal(404, ((NetworkError)mAwait(back => Client.FetchWalletCardCode(redeemed.card_timestamp + 1, o => back(o), e => back(e)))).code);
+        Assert.Equal(404, ((NetworkError)mAwait(back => Client.RedeemCard("No Such Card", "1", "USD", o => back(o), e => back(e)))).code);
+    }
+
+    [Fact]
+    public void TimeAndUserDataCalls()
+    {
+        RewardsServerProcess.Start();
+        mLogin();
+        Assert.IsType<SyncTimeAPIOutput>(mAwait(back => Client.SyncTime(o => back(o), e => back(e))));
+        Assert.IsType<LoadUserDataAPIOutput>(mAwait(back => Client.UploadUserData(new GiftCardItem { card_type = "saved" }, o => back(o), e => back(e))));
+        Assert.IsType<GetUserDataAPIOutput>(mAwait(back => Client.GetUserData(o => back(o), e => back(e))));
+        RewardsServerProcess.Stop();
+        Assert.Equal(0, ((NetworkError)mAwait(back => Client.GetUserData(o => back(o), e => back(e)))).code);
+    }
+}

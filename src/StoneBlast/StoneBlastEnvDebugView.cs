@@ -66,19 +66,20 @@ namespace StoneBlast
         {
             cameraPositionText.text = "Camera Position " + mainCamera.transform.localPosition.ToString();
             // Setting a slider value fires its change event, which rebuilds the vector from all
-            // three sliders; while Y and Z are still stale this briefly moves the camera, and the
-            // last assignment restores the true position.
-            cameraPositionXSilder.value = mainCamera.transform.localPosition.x;
-            cameraPositionYSilder.value = mainCamera.transform.localPosition.y;
-            cameraPositionZSilder.value = mainCamera.transform.localPosition.z;
+            // three sliders and moves the camera, so the sliders are set from a copy taken first.
+            Vector3 position = mainCamera.transform.localPosition;
+            cameraPositionXSilder.value = position.x;
+            cameraPositionYSilder.value = position.y;
+            cameraPositionZSilder.value = position.z;
 
             cameraRotationText.text = "Camera Rotation " + mainCamera.transform.localEulerAngles.ToString();
             // Euler angles read back in 0..360, so a slider whose range starts below zero still
             // shows the equivalent positive angle, and values outside the slider range are clamped
             // by the slider.
-            cameraRotationXSilder.value = mainCamera.transform.localEulerAngles.x;
-            cameraRotationYSilder.value = mainCamera.transform.localEulerAngles.y;
-            cameraRotationZSilder.value = mainCamera.transform.localEulerAngles.z;
+            Vector3 rotation = mainCamera.transform.localEulerAngles;
+            cameraRotationXSilder.value = rotation.x;
+            cameraRotationYSilder.value = rotation.y;
+            cameraRotationZSilder.value = rotation.z;
 
             cameraFieldSilder.value = mainCamera.fieldOfView;
             cameraFieldText.text = "Camera Field " + mainCamera.fieldOfView.ToString();
@@ -140,11 +141,12 @@ namespace StoneBlast
         private void initLightData()
         {
             lightDirectionText.text = "Light Direction " + light.transform.localEulerAngles.ToString();
-            // Same seeding pattern as the camera: each assignment triggers the rotation handler
-            // with partly updated sliders until Z is set.
-            lightDirectionXSilder.value = light.transform.localEulerAngles.x;
-            lightDirectionYSilder.value = light.transform.localEulerAngles.y;
-            lightDirectionZSilder.value = light.transform.localEulerAngles.z;
+            // Same seeding as the camera: each assignment triggers the rotation handler, so the
+            // angles are copied first.
+            Vector3 direction = light.transform.localEulerAngles;
+            lightDirectionXSilder.value = direction.x;
+            lightDirectionYSilder.value = direction.y;
+            lightDirectionZSilder.value = direction.z;
 
             lightColor = light.color;
             lightColorText.color = lightColor;

@@ -45,7 +45,9 @@ namespace UnityEngine
     public class Texture : Object { }
     public class RenderTexture : Texture
     {
-        public void DiscardContents() { Graphics.mBlits.Remove(this); }
+        /// <summary>The camera image last copied in: nothing is drawn, so contents are tracked by image.</summary>
+        internal Texture mContent;
+        public void DiscardContents() { mContent = null; }
     }
     public class Sprite : Object { }
     public class AudioClip : Object { }
@@ -58,10 +60,14 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        /// <summary>What each render target last received, as a record of the copy.</summary>
-        internal static Dictionary<Texture, Texture> mBlits = new Dictionary<Texture, Texture>();
-        public static Texture LastBlitTo(Texture dest) { return mBlits.TryGetValue(dest, out Texture t) ? t : null; }
-        public static void Blit(Texture source, RenderTexture dest) { mBlits[dest] = source; }
+        /// <summary>The image the screen shows.</summary>
+        internal static Texture mScreen;
+        /// <summary>Copies the image a texture holds into a render texture, or onto the screen when dest is null.</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            Texture image = source is RenderTexture rt ? rt.mContent : source;
+            if (dest == null) mScreen = image; else dest.mContent = image;
+        }
     }
 
     public class Renderer : Component
@@ -106,6 +112,20 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public RenderTexture targetTexture;
+        [NonSerialized] RenderTexture mImage;
+
+        /// <summary>
+        /// What the camera draws stands as one blank image; OnRenderImage(source, destination) on its behaviours
+        /// replaces the copy of it into its target texture, or onto the screen.
+        /// </summary>
+        internal void Render()
+        {
+            if (mImage == null) { mImage = new RenderTexture { name = name + " image" }; mImage.mContent = mImage; }
+            bool handled = false;
+            foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>().Where(b => b.gameObject == gameObject && b.isActiveAndEnabled))
+                handled |= Engine.CallMessage(b, "OnRenderImage", mImage, targetTexture);
+            if (!handled) Graphics.Blit(mImage, targetTexture);
+        }
     }
     public class Light : Behaviour
     {

@@ -39,6 +39,7 @@ namespace UnityEngine
             Random.InitState(0);
             Resources.mCache.Clear();
             EventSystem.current = null;
+            Graphics.mScreen = null;
         }
 
         public static void RegisterScene(string name, Action loader) { mSceneLoaders[name] = loader; }
@@ -85,6 +86,8 @@ namespace UnityEngine
             foreach (MonoBehaviour b in live)
                 if (b.mStarted && b.isActiveAndEnabled && !b.mDestroyed) CallMessage(b, "Update", null);
             foreach (Coroutine co in mCoroutines.ToArray()) if (!co.mDone && co.Ready) co.Step();
+            foreach (Camera c in Object.FindObjectsOfType<Camera>().OrderBy(c => c.targetTexture == null))
+                if (c.enabled) c.Render();
             mCoroutines.RemoveAll(co => co.mDone);
             foreach (KeyValuePair<float, Action> t in mTimers.ToArray())
                 if (t.Key <= Time.time) { mTimers.Remove(t); t.Value(); }
@@ -174,17 +177,36 @@ namespace UnityEngine
             foreach (Transform child in g.transform.mChildren) mMarkDestroyed(child.gameObject);
         }
 
-        /// <summary>Calls a message by name on the type or its base types, private too; exceptions are logged, as Unity does.</summary>
-        internal static object CallMessage(Component c, string methodName, object arg)
+        /// <summary>The image the screen shows: the blank image of the camera whose drawing reached it.</summary>
+        public static Texture Screen { get { return Graphics.mScreen; } }
+
+        /// <summary>A two-argument message; true when the type has it.</summary>
+        internal static bool CallMessage(Component c, string methodName, object arg0, object arg1)
         {
-            string key = c.GetType().FullName + "." + methodName;
+            MethodInfo m = mFindMessage(c, methodName, 2);
+            if (m == null || m.GetParameters().Length != 2) return false;
+            try { m.Invoke(c, new[] { arg0, arg1 }); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+            return true;
+        }
+
+        static MethodInfo mFindMessage(Component c, string methodName, int maxParameters)
+        {
+            string key = c.GetType().FullName + "." + methodName + "/" + maxParameters;
             if (!mMethods.TryGetValue(key, out MethodInfo m))
             {
                 for (Type t = c.GetType(); t != null && m == null; t = t.BaseType)
                     m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length <= 1);
+                        .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length <= maxParameters);
                 mMethods[key] = m;
             }
+            return m;
+        }
+
+        /// <summary>Calls a message by name on the type or its base types, private too; exceptions are logged, as Unity does.</summary>
+        internal static object CallMessage(Component c, string methodName, object arg)
+        {
+            MethodInfo m = mFindMessage(c, methodName, 1);
             if (m == null) return null;
             try { return m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); return null; }

@@ -18,6 +18,7 @@ public static class Host
     static bool mMainSceneLoaded;
     static readonly HashSet<Component> mActiveProjectiles = new HashSet<Component>();
     static Component mLastProjectile;
+    public static Component LastProjectile { get { return mLastProjectile; } }
     static string mFireTag;
     static int mShots;
 

@@ -8,16 +8,11 @@ using GiftUnityNetwork;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Runs the rewards server stand-in on a port of this machine; the client reaches it through HTTP_PROXY.</summary>
+/// <summary>Runs the rewards server stand-in on a port of this machine; the client reaches it through HTTP_PROXY (TestHost).</summary>
 public static class RewardsServerProcess
 {
     public const int Port = 18010;
     static Process mProcess;
-
-    static RewardsServerProcess()
-    {
-        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + Port);
-    }
 
     public static void Start()
     {
@@ -37,8 +32,6 @@ public static class RewardsServerProcess
 
 public class LaunchAndClientTests : IDisposable
 {
-    // Stopping first also sets HTTP_PROXY before any request of this process.
-    public LaunchAndClientTests() { RewardsServerProcess.Stop(); }
     public void Dispose() { RewardsServerProcess.Stop(); }
 
     /// <summary>Starts a call and runs frames until it calls back; returns the output or the NetworkError.</summary>

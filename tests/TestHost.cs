@@ -9,6 +9,12 @@ using UnityEngine;
 /// <summary>Resets the engine, PlayerPrefs and the singletons, then builds scenes through the example's loaders.</summary>
 public static class TestHost
 {
+    // Set before any request of this process: the client's HttpClient reads it once.
+    static TestHost()
+    {
+        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + RewardsServerProcess.Port);
+    }
+
     public static string ResourcesPath(string file)
     {
         return Path.Combine(Application.dataPath, "Scripts", "GameData", "Resources", file);

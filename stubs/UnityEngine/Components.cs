@@ -150,7 +150,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger = true;
     }
     public class BoxCollider : Collider { }
     public class SphereCollider : Collider { }

@@ -48,7 +48,7 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             mPendingScene = null;
-            foreach (GameObject g in mRoots.ToArray()) if (!g.mKeepOnLoad) DestroyNow(g);
+            foreach (GameObject g in mRoots.ToArray()) DestroyNow(g);
             Debug.Log("Scene loaded: " + name);
             mSceneLoaders[name]();
         }
@@ -57,7 +57,7 @@ namespace UnityEngine
         public static void SetTouch(bool down, Vector2 position)
         {
             mTouches.Clear();
-            if (down) mTouches.Add(new Touch { position = position, phase = TouchPhase.Stationary });
+            if (down) mTouches.Add(new Touch { position = position });
         }
         public static void SetKey(KeyCode key, bool down) { if (down) mKeys.Add(key); else mKeys.Remove(key); }
 

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
+    public enum HideFlags { None = 0, DontSave = 52 }
 
     public class Object
     {
@@ -48,11 +48,6 @@ namespace UnityEngine
             if (!mIsNull(obj)) Engine.mDestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject g = target as GameObject ?? ((Component)target).gameObject;
-            g.transform.root.gameObject.mKeepOnLoad = true;
-        }
         /// <summary>Every active one in the scene, in hierarchy order.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -68,7 +63,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Component> mComponents = new List<Component>();
         [NonSerialized] internal bool mActive = true;
         [NonSerialized] internal bool mIsAsset;
-        [NonSerialized] internal bool mKeepOnLoad;
         public string tag = "Untagged";
         public int layer;
 
@@ -222,10 +216,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine co in Engine.mCoroutines) if (co.mOwner == this && co.mName == methodName) co.mDone = true;
-        }
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Engine.mCoroutines) if (co.mOwner == this) co.mDone = true;
         }
         public static void print(object message) { Debug.Log(message); }
     }

@@ -21,7 +21,6 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
     }
 
@@ -39,13 +38,11 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
         public Vector2 position;
-        public TouchPhase phase;
     }
-    public enum KeyCode { None, UpArrow, DownArrow, LeftArrow, RightArrow, Space, Escape }
+    public enum KeyCode { None, UpArrow, DownArrow }
 
     public static class Input
     {
@@ -81,7 +78,6 @@ namespace UnityEngine
         {
             return mPrefs().TryGetValue(key, out string v) ? v : defaultValue;
         }
-        public static bool HasKey(string key) { return mPrefs().ContainsKey(key); }
         public static void SetInt(string key, int value) { mPrefs()[key] = value.ToString(); Save(); }
         public static void SetString(string key, string value) { mPrefs()[key] = value; Save(); }
         public static void Save()

@@ -1,11 +1,10 @@
 // Stands in for Unity's Transform and RectTransform: local values under a parent chain, world values computed from it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform mParent;
         [NonSerialized] internal List<Transform> mChildren = new List<Transform>();
@@ -17,7 +16,6 @@ namespace UnityEngine
         public Transform root { get { return mParent == null ? this : mParent.root; } }
         public int childCount { get { return mChildren.Count; } }
         public Transform GetChild(int index) { return mChildren[index]; }
-        public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
         public Vector3 lossyScale
         {

@@ -9,7 +9,6 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     public class PersistentCall
@@ -47,7 +46,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction> mListeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { mListeners.Add(call); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
         public void Invoke()
         {
             InvokePersistent(null);
@@ -58,14 +56,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized] List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { mListeners.Add(call); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
-        public void Invoke(T0 arg)
-        {
-            InvokePersistent(arg);
-            if (!Prefab.Loading) foreach (UnityAction<T0> a in mListeners.ToArray()) a(arg);
-        }
+        public void Invoke(T0 arg) { InvokePersistent(arg); }
     }
 }
 
@@ -148,20 +139,15 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position;
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
     }
     public struct RaycastResult
     {

@@ -14,7 +14,6 @@ using Object = UnityEngine.Object;
 
 public static class Host
 {
-    public const string FirstScene = "SBLaunchScene";
     static bool mMainSceneLoaded;
     static readonly HashSet<Component> mActiveProjectiles = new HashSet<Component>();
     static Component mLastProjectile;
@@ -191,11 +190,10 @@ public static class Host
     static float mFloat(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
     /// <summary>Loads the first scene and carries out typed lines until quit or the end of input.</summary>
-    public static void Run(TextReader input, string firstScene)
+    public static void Run(TextReader input)
     {
         RegisterScenes();
-        if (firstScene == "SBLaunchScene") Console.WriteLine(Launch() ? "launched" : "the launch scene did not hand over");
-        else Engine.LoadScene(firstScene);
+        Console.WriteLine(Launch() ? "launched" : "the launch scene did not hand over");
         string line;
         while ((line = input.ReadLine()) != null && Execute(line)) { }
     }
@@ -205,6 +203,6 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        Host.Run(Console.In, args.Length > 0 ? args[0] : Host.FirstScene);
+        Host.Run(Console.In);
     }
 }

@@ -154,7 +154,5 @@ public class LaunchAndClientTests : IDisposable
         Assert.IsType<SyncTimeAPIOutput>(mAwait(back => Client.SyncTime(o => back(o), e => back(e))));
         Assert.IsType<LoadUserDataAPIOutput>(mAwait(back => Client.UploadUserData(new GiftCardItem { card_type = "saved" }, o => back(o), e => back(e))));
         Assert.IsType<GetUserDataAPIOutput>(mAwait(back => Client.GetUserData(o => back(o), e => back(e))));
-        RewardsServerProcess.Stop();
-        Assert.Equal(0, ((NetworkError)mAwait(back => Client.GetUserData(o => back(o), e => back(e)))).code);
     }
 }

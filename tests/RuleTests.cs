@@ -50,13 +50,13 @@ public class RuleTests
     public void ViewsStackOnTheirLayerAndCloseLastFirst()
     {
         TestHost.StartMain();
-        GameObject passed = WindowManagerV2.ShowView("StoneBlastLevelFailedView", Layer.STONE_BLAST_WIN);
+        GameObject failed = WindowManagerV2.ShowView("StoneBlastLevelFailedView", Layer.STONE_BLAST_WIN);
         GameObject shop = WindowManagerV2.ShowView("StoneBlastBulletStoreView", Layer.STONE_BLAST_WIN);
         Object.Destroy(shop);
         Host.Wait(0.1f);
         WindowManagerV2.CloseView(Layer.STONE_BLAST_WIN);
         Host.Wait(0.1f);
-        Assert.True(passed == null);
+        Assert.True(failed == null);
         Assert.NotNull(Host.FindActive("StoneBlastStartView(Clone)"));
         Assert.Null(WindowManagerV2.ShowView("NoSuchView", Layer.STONE_BLAST_WIN));
     }

@@ -65,7 +65,7 @@ namespace GiftUnityNetwork
 	/// on the main thread, on a later frame, with the parsed output or a NetworkError.
 	/// </summary>
 	public class GiftClientRequest<TOperation,TInput,TOutput> where TOperation : GiftAPIOperation, new() where TInput : new(){
-		static readonly HttpClient sHttpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+		static readonly HttpClient mHttpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
 		public GiftAPI<TOperation,TInput> API = new GiftAPI<TOperation,TInput>();
 
@@ -82,7 +82,7 @@ namespace GiftUnityNetwork
 			HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post,domain + API.operation.path);
 			message.Headers.Add("Gift-Client-Name",info.gift_client_name);
 			message.Content = new StringContent(JsonMapper.ToJson(API.input),Encoding.UTF8,"application/json");
-			using(HttpResponseMessage response = await sHttpClient.SendAsync(message).ConfigureAwait(false)){
+			using(HttpResponseMessage response = await mHttpClient.SendAsync(message).ConfigureAwait(false)){
 				string body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 				return new KeyValuePair<int,string>((int)response.StatusCode,body);
 			}

@@ -37,8 +37,8 @@ namespace RewardsServer{
 		}
 	}
 
-	// A redeemed card: its code can be claimed from ready_at (unix seconds) on.
-	public class WalletCard{ public string card_type, worth, currency; public int card_timestamp; public long ready_at; public bool claimed; }
+	// A redeemed card; its code is claimed when first fetched.
+	public class WalletCard{ public string card_type, worth, currency; public int card_timestamp; public bool claimed; }
 
 	// A user's latest score on a board; order breaks ties (who reached the score first).
 	public class Score{ public User user; public string number_part, unit_part; public double value; public long order; }
@@ -53,8 +53,6 @@ namespace RewardsServer{
 		static readonly string[] kScoreUnits = { "", "K", "M", "B", "T" };
 
 		readonly object mLock = new object();
-		// Seconds from a card's redemption until its code can be claimed (--card-cooldown).
-		int mCardCoolDown;
 		// The user each client (Gift-Client-Name) signed in last.
 		readonly Dictionary<string, User> mSignedIn = new Dictionary<string, User>();
 		// Event id -> sub event id ("" for the event's own board) -> user id -> latest score.
@@ -63,17 +61,12 @@ namespace RewardsServer{
 		long mScoreCount;
 
 		public static void Main(string[] args){
-			int port = 8010, coolDown = 0;
-			for(int i = 0; i < args.Length; i += 2){
-				int value = -1;
-				if(i + 1 < args.Length) int.TryParse(args[i + 1], out value);
-				if(value < 0 || (args[i] != "--port" && args[i] != "--card-cooldown")){
-					Console.Error.WriteLine("usage: RewardsServer [--port N] [--card-cooldown SECONDS]");
-					Environment.Exit(2);
-				}
-				if(args[i] == "--port") port = value; else coolDown = value;
+			int port = 8010;
+			if(args.Length > 0 && (args.Length != 2 || args[0] != "--port" || !int.TryParse(args[1], out port))){
+				Console.Error.WriteLine("usage: RewardsServer [--port N]");
+				Environment.Exit(2);
 			}
-			Server server = new Server { mCardCoolDown = coolDown };
+			Server server = new Server();
 			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
 			Console.WriteLine("RewardsServer listening on http://127.0.0.1:" + port);
@@ -100,12 +93,11 @@ namespace RewardsServer{
 					}
 					string[] parts = requestLine.Split(' ');
 					if(parts.Length != 3) throw new ApiError(400, "bad request line");
-					if(parts[0] != "POST") throw new ApiError(405, "only POST is served");
 					string lengthText, clientName;
 					int length;
-					if(!headers.TryGetValue("Content-Length", out lengthText) || !int.TryParse(lengthText, out length) || length < 0) throw new ApiError(411, "a Content-Length is needed");
-					if(length > 1 << 20) throw new ApiError(413, "body too large");
-					byte[] bytes = new byte[length];
+					headers.TryGetValue("Content-Length", out lengthText);
+					int.TryParse(lengthText, out length);
+					byte[] bytes = new byte[Math.Max(0, length)];
 					stream.ReadExactly(bytes);
 					JsonObject input = null;
 					try { input = JsonNode.Parse(Encoding.UTF8.GetString(bytes)) as JsonObject; } catch(Exception) { }
@@ -131,7 +123,6 @@ namespace RewardsServer{
 			List<byte> line = new List<byte>();
 			for(int b = stream.ReadByte(); b != '\n'; b = stream.ReadByte()){
 				if(b < 0) throw new IOException("connection closed");
-				if(line.Count > 16384) throw new ApiError(431, "header line too long");
 				line.Add((byte)b);
 			}
 			return Encoding.UTF8.GetString(line.ToArray()).TrimEnd('\r');
@@ -293,8 +284,7 @@ namespace RewardsServer{
 				foreach(string currency in kCoinsPerUnit.Keys)
 					foreach(string worth in kWorths)
 						cards.Add(new JsonObject { ["card_type"] = type, ["worth"] = worth, ["currency"] = currency });
-			long now = mNow();
-			JsonObject result = new JsonObject { ["card_list"] = cards, ["wallet"] = new JsonArray(user.wallet.Select(card => (JsonNode)mWalletCardJson(user, card, now)).ToArray()) };
+			JsonObject result = new JsonObject { ["card_list"] = cards, ["wallet"] = new JsonArray(user.wallet.Select(card => (JsonNode)mWalletCardJson(user, card)).ToArray()) };
 			if(withOptions){
 				result["available_currency_list"] = new JsonArray(kCoinsPerUnit.Keys.Select(key => (JsonNode)key).ToArray());
 				result["available_card_type_list"] = new JsonArray(kCardTypes.Select(key => (JsonNode)key).ToArray());
@@ -310,29 +300,27 @@ namespace RewardsServer{
 			long price = long.Parse(worth, CultureInfo.InvariantCulture) * perUnit;
 			if(user.coins < price) throw new ApiError(402, string.Format("not enough coins: have {0}, need {1}", user.coins, price));
 			user.coins -= price;
-			long now = mNow();
-			int timestamp = Math.Max((int)now, user.wallet.Count == 0 ? 0 : user.wallet.Max(card => card.card_timestamp) + 1);
-			user.wallet.Add(new WalletCard { card_type = type, worth = worth, currency = currency, card_timestamp = timestamp, ready_at = now + mCardCoolDown });
+			int timestamp = Math.Max((int)mNow(), user.wallet.Count == 0 ? 0 : user.wallet.Max(card => card.card_timestamp) + 1);
+			user.wallet.Add(new WalletCard { card_type = type, worth = worth, currency = currency, card_timestamp = timestamp });
 			JsonObject result = mCards(user, false);
 			result["user"] = user.ToJson();
 			return result;
 		}
 
-		// Gives the card's claim code once its cool-down is over; the card is then claimed.
+		// Gives the card's claim code; the card is then claimed.
 		JsonObject mWalletCardCode(User user, int timestamp){
 			WalletCard card = user.wallet.Find(item => item.card_timestamp == timestamp);
 			if(card == null) throw new ApiError(404, "no wallet card " + timestamp);
-			long now = mNow();
-			if(now >= card.ready_at) card.claimed = true;
-			return mWalletCardJson(user, card, now);
+			card.claimed = true;
+			return mWalletCardJson(user, card);
 		}
 
-		static JsonObject mWalletCardJson(User user, WalletCard card, long now){
+		static JsonObject mWalletCardJson(User user, WalletCard card){
 			string code = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(string.Join("|", user.user_id, card.card_type, card.worth, card.currency, card.card_timestamp))));
-			string status = card.claimed ? "claimed" : now >= card.ready_at ? "ready" : "cooling_down";
+			string status = card.claimed ? "claimed" : "ready";
 			string claimCode = card.claimed ? string.Join("-", Enumerable.Range(0, 4).Select(i => code.Substring(i * 4, 4))) : null;
 			return new JsonObject { ["card_type"] = card.card_type, ["worth"] = card.worth, ["currency"] = card.currency, ["card_timestamp"] = card.card_timestamp,
-				["cool_down_remain_time"] = (int)Math.Max(0, card.ready_at - now), ["status"] = status, ["claim_code"] = claimCode };
+				["cool_down_remain_time"] = 0, ["status"] = status, ["claim_code"] = claimCode };
 		}
 
 		static JsonObject mSaveUserData(User user, JsonObject input){

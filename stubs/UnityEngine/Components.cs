@@ -140,10 +140,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         /// <summary>The clips played, in order: playing only records them.</summary>
         public List<AudioClip> played = new List<AudioClip>();
-        public void Play() { played.Add(clip); }
         public void PlayOneShot(AudioClip oneShot) { played.Add(oneShot); }
     }
 
@@ -155,21 +153,17 @@ namespace UnityEngine
     public class SphereCollider : Collider { }
     public class MeshCollider : Collider { }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Acceleration = 5 }
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public float maxAngularVelocity = 7f;
-        public float mass = 1f;
 
-        /// <summary>Changes angularVelocity over one frame, about the body's own axes, capped by maxAngularVelocity.</summary>
+        /// <summary>An angular acceleration about the body's own axes for one frame, capped by maxAngularVelocity.</summary>
         public void AddRelativeTorque(Vector3 torque, ForceMode mode)
         {
-            Vector3 t = transform.rotation * torque;
-            float dt = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.deltaTime : 1f;
-            float m = mode == ForceMode.Force || mode == ForceMode.Impulse ? mass : 1f;
-            angularVelocity = angularVelocity + t * (dt / m);
+            angularVelocity = angularVelocity + transform.rotation * torque * Time.deltaTime;
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
         }
     }

@@ -35,7 +35,6 @@ namespace UnityEngine
             mTouches.Clear();
             mKeys.Clear();
             Time.time = Time.realtimeSinceStartup = 0;
-            Time.frameCount = 0;
             Random.InitState(0);
             Resources.mCache.Clear();
             EventSystem.current = null;
@@ -75,7 +74,6 @@ namespace UnityEngine
             Time.deltaTime = FrameTime;
             Time.time += FrameTime;
             Time.realtimeSinceStartup += FrameTime;
-            Time.frameCount++;
             List<MonoBehaviour> live = mLiveBehaviours();
             foreach (MonoBehaviour b in live)
                 if (!b.mStarted && b.isActiveAndEnabled && !b.mDestroyed)
@@ -145,7 +143,7 @@ namespace UnityEngine
             if (now) Activate(all); else Deactivate(all);
         }
 
-        public static void DestroyNow(Object obj)
+        internal static void DestroyNow(Object obj)
         {
             if (obj == null) return;
             if (obj is GameObject g)

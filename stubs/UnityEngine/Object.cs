@@ -64,7 +64,6 @@ namespace UnityEngine
         [NonSerialized] internal bool mActive = true;
         [NonSerialized] internal bool mIsAsset;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -197,7 +196,7 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return mEnabled && gameObject.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return mEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -266,6 +265,5 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Debug

@@ -13,11 +13,11 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return mParent; } set { SetParent(value); } }
-        public Transform root { get { return mParent == null ? this : mParent.root; } }
+        internal Transform root { get { return mParent == null ? this : mParent.root; } }
         public int childCount { get { return mChildren.Count; } }
         public Transform GetChild(int index) { return mChildren[index]; }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale); }
         }
@@ -35,10 +35,9 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 s = lossyScale;
             Vector3 v = Quaternion.Inverse(rotation) * (p - position);

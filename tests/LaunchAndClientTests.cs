@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -88,8 +89,11 @@ public class LaunchAndClientTests : IDisposable
         LoginAPOutput changed = (LoginAPOutput)mAwait(back => Client.ChangeUT("paid", o => back(o), e => back(e)));
         Assert.Equal("paid", changed.user.ut);
         Assert.Equal("paid", Singleton<GiftUserInfoCache>.Instance.User.ut);
-        Assert.IsType<UpdateCurrentUserAPIOutput>(mAwait(back => Client.UpdateCurrentUserInfo("Ann", "ann@example.org", o => back(o), e => back(e))));
-        Assert.IsType<UpdateCurrentUserAPIOutput>(mAwait(back => Client.UpdateCurrentUserCustomGroup("groupB", o => back(o), e => back(e))));
+        UpdateCurrentUserAPIOutput updated = (UpdateCurrentUserAPIOutput)mAwait(back => Client.UpdateCurrentUserInfo("Ann", "ann@example.org", o => back(o), e => back(e)));
+        Assert.Equal("Ann", updated.user.user_name);
+        updated = (UpdateCurrentUserAPIOutput)mAwait(back => Client.UpdateCurrentUserCustomGroup("groupB", o => back(o), e => back(e)));
+        Assert.Equal("groupB", updated.user.custom_group);
+        Assert.Equal("Ann", updated.user.user_name);
         Assert.Equal(400, ((NetworkError)mAwait(back => Client.UpdateCurrentUserInfo(null, null, o => back(o), e => back(e)))).code);
     }
 
@@ -115,11 +119,24 @@ public class LaunchAndClientTests : IDisposable
         RewardsServerProcess.Start();
         mLogin();
         Assert.Equal(404, ((NetworkError)mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e)))).code);
-        Assert.IsType<EventUpdateScoreAPIOutput>(mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "12", "K", o => back(o), e => back(e))));
-        Assert.IsType<EventUpdateScoreAPIOutput>(mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "3", "", o => back(o), e => back(e), "day 1")));
-        Assert.IsType<EventFeedsAPIOutput>(mAwait(back => Client.FetchGameEventInfo(o => back(o), e => back(e))));
-        Assert.IsType<LeaderBoardAPIOutput>(mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e))));
-        Assert.IsType<LeaderBoardAPIOutput>(mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e), "day 1")));
+        EventUpdateScoreAPIOutput scored = (EventUpdateScoreAPIOutput)mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "12", "K", o => back(o), e => back(e)));
+        Assert.Equal(12000, scored.score);
+        Assert.Equal(1, scored.rank);
+        mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "3", "", o => back(o), e => back(e), "day 1"));
+        GiftGameEventItem spring = Assert.Single(((EventFeedsAPIOutput)mAwait(back => Client.FetchGameEventInfo(o => back(o), e => back(e)))).events);
+        Assert.Equal("spring", spring.event_id);
+        Assert.Equal("day 1", Assert.Single(spring.sub_event_ids));
+        Assert.Equal(12000, spring.my_score);
+        Client.SetClientName("stone_blast_test_2");
+        mAwait(back => Client.Login(o => back(o), e => back(e)));
+        mAwait(back => Client.UpdateCurrentUserInfo("Bob", null, o => back(o), e => back(e)));
+        Assert.Equal(2, ((EventUpdateScoreAPIOutput)mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "9", "K", o => back(o), e => back(e)))).rank);
+        LeaderBoardAPIOutput board = (LeaderBoardAPIOutput)mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e)));
+        Assert.Equal(new[] { "1 12 K", "2 9 K Bob" }, board.leader_board.ConvertAll(item => (item.rank + " " + item.score_number_part + " " + item.score_unit_part + " " + item.user_name).Trim()));
+        Assert.Equal(2, board.my_rank);
+        board = (LeaderBoardAPIOutput)mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e), "day 1"));
+        Assert.Equal("3", Assert.Single(board.leader_board).score_number_part);
+        Assert.Equal(0, board.my_rank);
         Assert.Equal(404, ((NetworkError)mAwait(back => Client.FetchLeaderBoardInfo("spring", o => back(o), e => back(e), "day 2"))).code);
         Assert.Equal(400, ((NetworkError)mAwait(back => Client.UpdateUserScoreInGameEvent("spring", "x", "K", o => back(o), e => back(e)))).code);
     }
@@ -151,8 +168,13 @@ public class LaunchAndClientTests : IDisposable
     {
         RewardsServerProcess.Start();
         mLogin();
-        Assert.IsType<SyncTimeAPIOutput>(mAwait(back => Client.SyncTime(o => back(o), e => back(e))));
-        Assert.IsType<LoadUserDataAPIOutput>(mAwait(back => Client.UploadUserData(new GiftCardItem { card_type = "saved" }, o => back(o), e => back(e))));
-        Assert.IsType<GetUserDataAPIOutput>(mAwait(back => Client.GetUserData(o => back(o), e => back(e))));
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        Assert.InRange(((SyncTimeAPIOutput)mAwait(back => Client.SyncTime(o => back(o), e => back(e)))).server_time, now - 60, now + 60);
+        Dictionary<string, int> saved = new Dictionary<string, int> { { "level", 7 }, { "best", 1234 } };
+        LoadUserDataAPIOutput uploaded = (LoadUserDataAPIOutput)mAwait(back => Client.UploadUserData(saved, o => back(o), e => back(e)));
+        GetUserDataAPIOutput loaded = (GetUserDataAPIOutput)mAwait(back => Client.GetUserData(o => back(o), e => back(e)));
+        Assert.Equal(7, (int)loaded.data["level"]);
+        Assert.Equal(1234, (int)loaded.data["best"]);
+        Assert.Equal(uploaded.saved_at, loaded.saved_at);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GiftUnityNetwork;
+using LitJson;
 
 namespace GiftUnityApp
 {
@@ -102,7 +103,17 @@ namespace GiftUnityApp
 
 	public class EventFeedsAPIOperation : GiftAPIOperation{ public EventFeedsAPIOperation() : base("/api/event_feeds"){} }
 	public class EventFeedsAPInput{}
-	public class EventFeedsAPIOutput{}
+	/// <summary>
+	/// A running event: its sub events and the caller's own score on its board (null before the first).
+	/// </summary>
+	public class GiftGameEventItem{
+		public string event_id;
+		public List<string> sub_event_ids;
+		public double? my_score;
+	}
+	public class EventFeedsAPIOutput{
+		public List<GiftGameEventItem> events;
+	}
 
 	public class EventUpdateScoreAPIOperation : GiftAPIOperation{ public EventUpdateScoreAPIOperation() : base("/api/event_update_score"){} }
 	public class EventUpdateScoreAPInput{
@@ -111,7 +122,11 @@ namespace GiftUnityApp
 		public string score_number_part;
 		public string score_unit_part;
 	}
-	public class EventUpdateScoreAPIOutput{}
+	public class EventUpdateScoreAPIOutput{
+		// The score as the server counts it (number part times its unit) and the caller's rank on the board.
+		public double score;
+		public int rank;
+	}
 
 	public class LeaderBoardAPIOperation : GiftAPIOperation{
 		const string kPath = "/api/leader_board";
@@ -128,7 +143,17 @@ namespace GiftUnityApp
 		}
 	}
 	public class LeaderBoardAPInput{}
-	public class LeaderBoardAPIOutput{}
+	public class GiftLeaderBoardItem{
+		public int rank;
+		public string user_name;
+		public string score_number_part;
+		public string score_unit_part;
+	}
+	public class LeaderBoardAPIOutput{
+		public List<GiftLeaderBoardItem> leader_board;
+		// 0 when the caller has no score on the board.
+		public int my_rank;
+	}
 
 	public class GiftRefreshWalletCardsOperation : GiftAPIOperation{ public GiftRefreshWalletCardsOperation() : base("/api/refresh_wallet_cards"){} }
 	public class GiftRefreshWalletCardsInput{}
@@ -185,7 +210,10 @@ namespace GiftUnityApp
 
 	public class SyncTimeAPIOperation : GiftAPIOperation{ public SyncTimeAPIOperation() : base("/api/sync_time"){} }
 	public class SyncTimeAPIInput{}
-	public class SyncTimeAPIOutput{}
+	public class SyncTimeAPIOutput{
+		// Unix seconds.
+		public long server_time;
+	}
 
 	// update_user
 	public class UpdateCurrentUserAPIOperation : GiftAPIOperation{ public UpdateCurrentUserAPIOperation() : base("/api/update_current_user"){} }
@@ -193,16 +221,23 @@ namespace GiftUnityApp
 		public string action;
 		public GiftUserFields user = new GiftUserFields();
 	}
-	public class UpdateCurrentUserAPIOutput{}
+	public class UpdateCurrentUserAPIOutput{
+		public GiftUserInfo user;
+	}
 
 	// Uploads the user's saved data.
 	public class LoadUserDataAPIOperation : GiftAPIOperation{ public LoadUserDataAPIOperation() : base("/api/load_user_data"){} }
 	public class LoadUserDataAPIInput{
 		public object data;
 	}
-	public class LoadUserDataAPIOutput{}
+	public class LoadUserDataAPIOutput{
+		public long saved_at;
+	}
 
 	public class GetUserDataAPIOperation : GiftAPIOperation{ public GetUserDataAPIOperation() : base("/api/get_user_data"){} }
 	public class GetUserDataAPIInput{}
-	public class GetUserDataAPIOutput{}
+	public class GetUserDataAPIOutput{
+		public JsonData data;
+		public long saved_at;
+	}
 }

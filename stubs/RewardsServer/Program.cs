@@ -235,10 +235,9 @@ namespace RewardsServer{
 			foreach(KeyValuePair<string, Dictionary<string, Dictionary<string, Score>>> item in mEvents){
 				Score mine = item.Value.ContainsKey("") ? item.Value[""].GetValueOrDefault(user.user_id) : null;
 				JsonArray subEvents = new JsonArray(item.Value.Keys.Where(key => key != "").Select(key => (JsonNode)key).ToArray());
-				int players = item.Value.Values.SelectMany(board => board.Keys).Distinct().Count();
-				events.Add(new JsonObject { ["event_id"] = item.Key, ["sub_event_ids"] = subEvents, ["players"] = players, ["my_score"] = mine == null ? null : (double?)mine.value });
+				events.Add(new JsonObject { ["event_id"] = item.Key, ["sub_event_ids"] = subEvents, ["my_score"] = mine == null ? null : (double?)mine.value });
 			}
-			return new JsonObject { ["events"] = events, ["server_time"] = mNow() };
+			return new JsonObject { ["events"] = events };
 		}
 
 		// A score is its number part times 1000 per step of its unit part ("", K, M, B, T); each user's latest counts.
@@ -257,7 +256,7 @@ namespace RewardsServer{
 			Score old;
 			bool same = board.TryGetValue(user.user_id, out old) && old.value == value;
 			board[user.user_id] = new Score { user = user, number_part = number, unit_part = unit, value = value, order = same ? old.order : ++mScoreCount };
-			return new JsonObject { ["event_id"] = eventId, ["sub_event_id"] = subEventId == "" ? null : subEventId, ["score"] = value, ["rank"] = mRanked(board).FindIndex(score => score.user == user) + 1 };
+			return new JsonObject { ["score"] = value, ["rank"] = mRanked(board).FindIndex(score => score.user == user) + 1 };
 		}
 
 		JsonObject mLeaderBoard(User user, string eventId, string subEventId){
@@ -267,9 +266,9 @@ namespace RewardsServer{
 			List<Score> ranked = mRanked(board);
 			JsonArray entries = new JsonArray();
 			for(int i = 0; i < ranked.Count && i < kBoardSize; i++){
-				entries.Add(new JsonObject { ["rank"] = i + 1, ["user_id"] = ranked[i].user.user_id, ["user_name"] = ranked[i].user.fields.GetValueOrDefault("user_name"), ["score"] = ranked[i].value, ["score_number_part"] = ranked[i].number_part, ["score_unit_part"] = ranked[i].unit_part });
+				entries.Add(new JsonObject { ["rank"] = i + 1, ["user_name"] = ranked[i].user.fields.GetValueOrDefault("user_name"), ["score_number_part"] = ranked[i].number_part, ["score_unit_part"] = ranked[i].unit_part });
 			}
-			return new JsonObject { ["event_id"] = eventId, ["sub_event_id"] = subEventId == "" ? null : subEventId, ["players"] = ranked.Count, ["leader_board"] = entries, ["my_rank"] = ranked.FindIndex(score => score.user == user) + 1 };
+			return new JsonObject { ["leader_board"] = entries, ["my_rank"] = ranked.FindIndex(score => score.user == user) + 1 };
 		}
 
 		// Highest first; on a tie, who reached it first.
@@ -327,7 +326,7 @@ namespace RewardsServer{
 			if(!input.ContainsKey("data")) throw new ApiError(400, "no data");
 			user.data = input["data"] == null ? null : input["data"].DeepClone();
 			user.data_saved_at = mNow();
-			return new JsonObject { ["saved_at"] = user.data_saved_at, ["size"] = user.data == null ? 0 : user.data.ToJsonString().Length };
+			return new JsonObject { ["saved_at"] = user.data_saved_at };
 		}
 
 		static long mNow(){

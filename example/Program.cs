@@ -161,7 +161,14 @@ public static class Host
             case "quit": return false;
             case "wait": Wait(mFloat(w[1])); break;
             case "fire": Fire(int.Parse(w[1]), w[2]); break;
-            case "hit": Hit(w[1]); break;
+            case "hit": Frame(); Hit(w[1]); break;
+            case "add":
+                Type type = typeof(GameMain).Assembly.GetType(w[1]);
+                if (type == null) { Console.WriteLine("no type " + w[1]); break; }
+                new GameObject(type.Name).AddComponent(type);
+                Frame();
+                break;
+            case "view": WindowManagerV2.ShowView(w[1], Layer.STONE_BLAST_WIN); Frame(); break;
             case "show": foreach (string s in Show()) Console.WriteLine(s); break;
             case "key":
                 Engine.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]), true);

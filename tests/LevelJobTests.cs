@@ -75,7 +75,7 @@ public class LevelJobTests
         Assert.Equal(1f, Play.Game.CurrentEnergy);
         int life = Play.Game.CurrentStageLeftLife;
         int stones = MonoSingleton<LoadScene>.Instance.CurrentStage.Tower.GetComponentsInChildren<CheckStoneIndex>().Length;
-        Play.Run("click EnergyButton", "wait 0.1", "hit Stone", "wait 0.5");
+        Play.Run("click EnergyButton", "hit Stone", "wait 0.5");
         int knocked = Mathf.Min(Play.Game.GamePlayData.thunder.damageToStone, stones - 1);
         Assert.Equal(life - knocked, Play.Game.CurrentStageLeftLife);
         Assert.Equal(stones - knocked, MonoSingleton<LoadScene>.Instance.CurrentStage.Tower.GetComponentsInChildren<CheckStoneIndex>().Length);

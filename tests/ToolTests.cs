@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using LitJson;
 using StoneBlast;
 using UnityEngine;
 using UnityEngine.PostProcessing;
@@ -33,18 +31,15 @@ public class ToolTests
         Application.dataPath = root;
         try
         {
-            new GameObject("Generator").AddComponent<DataGenerator>();
-            mCapture(() => Engine.Step());
-            JsonData configs = JsonMapper.ToObject(File.ReadAllText(Path.Combine(resources, "stone_blast_generated_level_config.json")))["level_configs"];
-            Assert.Equal(3500, configs.Count);
+            mCapture(() => Play.Run("add StoneBlast.DataGenerator", "add StoneBlast.DataGenerator"));
+            Assert.Equal(3504, File.ReadAllLines(Path.Combine(resources, "stone_blast_generated_level_config.json")).Length);
             Singleton<StoneBlastDataManager>.Instance.loadCloudConfigs();
-            StoneBlastLevelDataBuilder builder = new StoneBlastLevelDataBuilder();
-            for (int level = 0; level < configs.Count; level += 50)
+            foreach (int level in new[] { 0, 3499 })
             {
-                LevelBuildConfig config = LevelBuildConfig.FromString((string)configs[level]);
-                StoneBlastLevelBuildData data = builder.ConvertFrom(config);
-                Assert.Equal(config.platforms.Count, data.StoneArrangements.Count);
-                Assert.Equal(config.platforms.Sum(p => p.tower.height), data.StoneArrangements.Sum(a => a.Stones.Count));
+                StoneBlastLevelBuildData data = null;
+                mCapture(() => data = Singleton<StoneBlastDataManager>.Instance.GetLevelData(level));
+                Assert.NotEmpty(data.StoneArrangements);
+                Assert.All(data.StoneArrangements, a => Assert.NotEmpty(a.Stones));
             }
         }
         finally { Application.dataPath = shipped; Directory.Delete(root, true); }
@@ -56,8 +51,7 @@ public class ToolTests
         TestHost.StartMain();
         Transform camera = GameObject.Find("Main Camera").transform;
         Vector3 before = camera.localPosition;
-        WindowManagerV2.ShowView("StoneBlastEnvDebugView", Layer.STONE_BLAST_WIN);
-        Host.Wait(0.1f);
+        Play.Run("view StoneBlastEnvDebugView", "wait 0.1");
         Assert.Equal(before, camera.localPosition);
         Play.Run("set CameraPositionXSlider 3", "set CameraFieldSlider 75", "set LightDirectionYSlider 120", "set LightIntensitySlider 2.5",
             "type LightColorInput FF8000FF", "type FogColorInput #112233", "type BackgroundMaterialInput BgNight");

@@ -60,12 +60,14 @@ namespace StoneBlast
             {
                 strings.level_configs.Add(config.ToString());
             }
-            string str = JsonMapper.ToJson(strings);
+            // One level string per line, so level n stands on line n + 3 where the loader reads it.
+            JsonWriter json = new JsonWriter();
+            json.PrettyPrint = true;
+            JsonMapper.ToJson(strings, json);
+            string str = json.ToString().TrimStart();
             string path = Application.dataPath + "/Scripts/GameData/Resources/stone_blast_generated_level_config.json";
             FileInfo fileInfo = new FileInfo(path);
-            // An existing file is appended to instead of overwritten, so a second run adds another
-            // JSON line to it.
-            StreamWriter writer = !fileInfo.Exists ? fileInfo.CreateText() : fileInfo.AppendText();
+            StreamWriter writer = fileInfo.CreateText();
             writer.WriteLine(str);
             writer.Close();
             writer.Dispose();

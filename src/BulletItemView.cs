@@ -46,6 +46,7 @@ public void UpdateItemModel(StoneBlastBulletsDataModel model)
             transform.GetComponent<Image>().sprite = Singleton<UGUIAtlasSpriteLoader>.Instance.Load("bulletBjUnlocked", "StoreBullet");
             //购买按钮图片
             transform.GetChild(1).GetComponent<Image>().sprite = Singleton<UGUIAtlasSpriteLoader>.Instance.Load("CanBuyBtn", "StoreBullet");
+            buyButton.interactable = true;
             break;
         //钱不够买的状态 
         case BuyBtnState.notEnoughMoneyBuy:

@@ -213,13 +213,14 @@ public class LoadScene : MonoSingleton<LoadScene>
 			obj.GetComponent<Renderer>().material = StoneBlastGameResourceLoader.LoadMaterial(data.Theme.ObstacleMaterial);
 			obj.GetComponent<ObstacleHitEffect>().UnlitMatName = data.Theme.ObstacleMaterial+"_Unlit";
 			obj.GetComponent<ObstacleRotate>().mMovingPhases = ob.MovingPhases;
-			((Transform)prefab.transform).tag = "Obstacle";
+			obj.tag = "Obstacle";
 		}
 		LoadScene.Instance.ShowRing (data, stageID);
 
-		// Raises the obstacles to 0.5 above the stage renderer's height, then reports completion.
+		// Raises the obstacles to 0.5 above the stage renderer's height, then reports completion
+		// unless a stage without obstacles has reported it already.
 		mCurrentStage.Obstacles.DOLocalMoveY(offset.y+0.5f,0.6f).OnComplete(()=>{
-			if (completion != null) {
+			if (numObstacle > 0 && completion != null) {
 				completion ();
 			}
 		});

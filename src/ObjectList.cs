@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Pool for one prefab key. The first inactive object is handed out again. Objects are never
-/// removed, so the list only grows.
+/// Pool for one prefab key. The first inactive object is handed out again. Only destroyed objects
+/// are removed.
 /// </summary>
 public class ObjectList  {
 
@@ -28,9 +28,12 @@ public class ObjectList  {
     {
         for (int i = 0; i < ListObject.Count; i++)
         {
-            // A destroyed pooled object stops every later lookup for this key.
+            // A destroyed pooled object is dropped from the list.
             if(ListObject[i]==null)
-            throw new System.Exception("null");
+            {
+                ListObject.RemoveAt(i--);
+                continue;
+            }
 
             if (!ListObject[i].activeSelf)
             {

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using LitJson;
 using StoneBlast;
 using UnityEngine;
@@ -61,6 +63,20 @@ public class LevelDataTests
         Assert.Contains("\"" + play.BulletID + "\"", bullets.ToJson());
         Assert.Equal(2, play.scoreConfig.stoneScore);
         Assert.InRange(play.coinReward.chest, 60, 90);
+
+        // Decimals in the tower shapes are read the same under a comma-decimal locale.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            StoneBlastLevelTowerBuildPatterns patterns = new StoneBlastLevelTowerBuildPatterns();
+            Assert.Equal(0.95f, patterns.ModelScales(4)[1]);
+            Assert.Equal(new Vector2(0.02f, 0.02f), patterns.Offset(7));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -127,5 +143,13 @@ public class LevelDataTests
                     Assert.True(end <= 360);
                 }
             }
+        // Three obstacles on the first of three layers leave none for the last; that split is drawn again.
+        for (int seed = 0; seed < 20; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            Task<List<ObstacleConfig>> drawn = Task.Run(() => generator.generateObstacles(5, 3, 4));
+            Assert.True(drawn.Wait(5000));
+            Assert.Equal(3, drawn.Result.Select(o => o.layerIndex).Distinct().Count());
+        }
     }
 }

@@ -30,6 +30,14 @@ public class LevelJobTests
         Host.Wait(1);
         Assert.Equal("Lv 2", Play.Text("LevelLabel"));
         Assert.NotEqual("BEST 0", Play.Text("BestScoreLabel"));
+
+        // A stage without obstacles reports its completion once.
+        Play.Run("wait 3");
+        int completions = 0;
+        Play.Game.CurrentLevelBuildData.ObstacleArrangements[0].Obstacles.Clear();
+        MonoSingleton<LoadScene>.Instance.ShowObstacles(Play.Game.CurrentLevelBuildData, 0, () => completions++);
+        Play.Run("wait 1");
+        Assert.Equal(1, completions);
     }
 
     [Fact]
@@ -100,6 +108,8 @@ public class LevelJobTests
         Assert.Equal(1, Play.Game.CurrentLevel);
         Assert.Equal("Lv 2", Play.Text("LevelLabel"));
         Assert.Null(Host.FindActive("StoneBlastTransitionView(Clone)"));
+        Assert.Equal(1, Play.Handlers(Play.Game, "ScoreDidUpdate"));
+        Assert.Equal(1, Play.Handlers(Play.Game, "StageProgressUpdate"));
 
         Play.PassLevel();
         Play.Run("wait 3", "click HomeButton", "wait 3");

@@ -14,6 +14,7 @@ public class ShopAndOfferTests
     public void TheShopSellsSelectsAndSwapsTheTank()
     {
         TestHost.StartMain();
+        int coinHandlers = Play.Handlers(Singleton<StoneBlastCoinsDataManager>.Instance, "CoinsDidUpdate");
         Play.Run("click ShopButton", "wait 0.5");
         Assert.Equal("100000", Play.Text("StoreCoinsLabel"));
         Assert.Equal(2, Object.FindObjectsOfType<BulletItemView>().Length);
@@ -25,6 +26,7 @@ public class ShopAndOfferTests
         Assert.Equal(99500, Singleton<StoneBlastCoinsDataManager>.Instance.CurrentCoins);
         Assert.Equal("99500", Play.Text("StoreCoinsLabel"));
         Assert.Equal("StoreBullet2", PlayerPrefs.GetString("sb_Currrent_select_bulletId"));
+        Assert.Equal("Tank2", Play.Game.GamePlayData.TankID);
         Assert.Equal("BulletRT1,BulletRT2", PlayerPrefs.GetString("sb_Currrent_buy_bulletKey"));
         Assert.Equal("bulletBjLocked", mSprite("BulletItem1(Clone)", 1));
         Assert.Equal("bulletBjSelect", mSprite("BulletItem1(Clone)", 2));
@@ -36,6 +38,7 @@ public class ShopAndOfferTests
 
         Play.Run("click BackButton", "wait 0.5");
         Assert.Null(Host.FindActive("StoreCoinsLabel"));
+        Assert.Equal(coinHandlers, Play.Handlers(Singleton<StoneBlastCoinsDataManager>.Instance, "CoinsDidUpdate"));
         Assert.Equal("Tank2", GameObject.FindGameObjectWithTag("Tank").name);
         Play.Run("fire 1 Stone");
         Assert.Equal("Bullet2(Clone)", Host.LastProjectile.name);
@@ -53,6 +56,12 @@ public class ShopAndOfferTests
         Play.Run("click BulletBuyButton", "wait 0.5");
         Assert.Equal(100, Singleton<StoneBlastCoinsDataManager>.Instance.CurrentCoins);
         Assert.Equal("StoreBullet1", Singleton<StoneBlastBulletStoreItemController>.Instance.CurrentSelectedBullet.bulletModelId);
+
+        // Once the coins suffice, the next update enables the buy button.
+        Singleton<StoneBlastCoinsDataManager>.Instance.AddCoins(1000);
+        Play.Run("click BulletItem1(Clone) 1", "wait 0.2");
+        Assert.Equal("CanBuyBtn", mSprite("BulletBuyButton", 1));
+        Assert.True(Host.FindActive("BulletBuyButton").GetComponent<Button>().interactable);
     }
 
     [Fact]

@@ -49,6 +49,13 @@ public static class Play
         foreach (string line in lines) Host.Execute(line);
     }
 
+    /// <summary>How many handlers the owner's event holds.</summary>
+    public static int Handlers(object owner, string eventName)
+    {
+        Delegate handlers = (Delegate)owner.GetType().GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        return handlers == null ? 0 : handlers.GetInvocationList().Length;
+    }
+
     /// <summary>The text of the active Text or TextMesh with that object name, or null.</summary>
     public static string Text(string name)
     {

@@ -147,6 +147,9 @@ public class ToolTests
         GameObject again = ObjectListManager.GetActiveGameObject("Models/Coin");
         Assert.Same(first, again);
         Assert.True(again.activeSelf);
+        UnityEngine.Object.Destroy(second);
+        Play.Run("wait 0.1");
+        Assert.NotNull(ObjectListManager.GetActiveGameObject("Models/Coin"));
         ObjectListManager.ObjectListDic = null;
     }
 

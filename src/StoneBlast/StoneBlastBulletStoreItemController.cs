@@ -88,8 +88,8 @@ namespace StoneBlast
       //更新界面
       if (BulletModelsDidUpdate != null)
         BulletModelsDidUpdate();
-      // Buying sets the game's bullet but leaves the tank id unchanged, unlike the select path.
       StoneBlastGameManager.Instance.GamePlayData.BulletID = CurrentSelectedBullet.bulletIdInGame;
+      StoneBlastGameManager.Instance.GamePlayData.TankID = CurrentSelectedBullet.tankId;
     }
 
     public void DidClickSelectBtn(StoneBlastBulletsDataModel model)

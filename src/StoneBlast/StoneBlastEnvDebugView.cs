@@ -195,9 +195,9 @@ namespace StoneBlast
         public void onLightColorEditEnd()
         {
             Color lightColor;
-            // The return value is ignored; on unparsable text the out colour is left at default,
-            // so the light turns transparent black instead of keeping its old colour.
-            ColorUtility.TryParseHtmlString(lightColorInput.text, out lightColor);
+            // Unparsable text keeps the old colour.
+            if (!ColorUtility.TryParseHtmlString(lightColorInput.text, out lightColor))
+                lightColor = this.lightColor;
             // The local shadows the field, so this copies the parsed value into the field used by
             // updateLightColor.
             this.lightColor = lightColor;
@@ -225,8 +225,9 @@ namespace StoneBlast
         public void onBGColor1EditEnd()
         {
             Color bgColor1;
-            // As with the light colour, a failed parse stores transparent black as the fog colour.
-            ColorUtility.TryParseHtmlString(bgColor1Input.text, out bgColor1);
+            // As with the light colour, unparsable text keeps the old fog colour.
+            if (!ColorUtility.TryParseHtmlString(bgColor1Input.text, out bgColor1))
+                bgColor1 = this.bgColor1;
             this.bgColor1 = bgColor1;
             this.bgColor1Text.color = this.bgColor1;
             // Only the stored theme value changes; nothing here re-applies fog to the scene, so

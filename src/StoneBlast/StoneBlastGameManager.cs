@@ -145,6 +145,7 @@ namespace StoneBlast
 
                 GamePlayData = Singleton<StoneBlastDataManager>.Instance.GetLevelPlayData(CurrentLevel);
                 CurrentLevelBuildData = Singleton<StoneBlastDataManager>.Instance.GetLevelData(CurrentLevel);
+                mEnergyState.GamePlayData = GamePlayData;
             }
 
             // Energy still holds the previous round here. It is logged before mClearGameData

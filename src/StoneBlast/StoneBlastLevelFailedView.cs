@@ -52,9 +52,8 @@ namespace StoneBlast
             // Inserted at 0.4s so the home button pops after the first four appended steps (0.1 +
             // 3 × 0.1 = 0.4) and alongside the replay button.
             _seq.Insert(0.4f, homeBtn.transform.DOScale(Vector3.one * 1.1f, 0.05f));
-            // Both tweens start at 0.4s on the same transform, so the overshoot to 1.1 and the
-            // return to 1 run at once.
-            _seq.Insert(0.4f, homeBtn.transform.DOScale(Vector3.one, 0.05f));
+            // The return to 1 follows the overshoot to 1.1.
+            _seq.Insert(0.45f, homeBtn.transform.DOScale(Vector3.one, 0.05f));
         }
 
         public void OnReplayClick()

@@ -40,7 +40,7 @@ namespace StoneBlast
 
         /// <summary>
         /// Retries until every layer gets a count; the last layer takes whatever remains, and only
-        /// if it fits within maxObstacleCountInSingleLayer.
+        /// if at least one remains and it fits within maxObstacleCountInSingleLayer.
         /// </summary>
         public List<ObstacleConfig> generateObstacles(int levelIndex, int layerCount, int totalObstacleCount)
         {
@@ -50,7 +50,7 @@ namespace StoneBlast
 				int remainCount = totalObstacleCount;
 				layerObstacleCount.Clear ();
 				for (int i = 0; i < layerCount; i++) {
-					if (i == layerCount - 1 && remainCount <= maxObstacleCountInSingleLayer) {
+					if (i == layerCount - 1 && remainCount > 0 && remainCount <= maxObstacleCountInSingleLayer) {
 						layerObstacleCount.Add (remainCount);
 						success = true;
 					} else {

@@ -21,6 +21,7 @@ namespace StoneBlast
     #endregion
 
     NumberIncreasingAnimation coinIncreasingAnimation;
+    System.Action<int> coinsDidUpdate;
 
     void Awake()
     {
@@ -107,18 +108,19 @@ namespace StoneBlast
 
     public void bindingDataCoins()
     {
-      // This lambda is never removed, so every store opening adds one more subscriber to the
-      // singleton.
-      StoneBlastCoinsDataManager.Instance.CoinsDidUpdate += (coins) =>
+      // OnBackClick removes this handler again.
+      coinsDidUpdate = (coins) =>
       {
         // Jumps straight to the new value without animating the count.
         coinIncreasingAnimation.SetTargetNumber(coins, false);
       };
+      StoneBlastCoinsDataManager.Instance.CoinsDidUpdate += coinsDidUpdate;
     }
 
     public void OnBackClick()
     {
       StoneBlastBulletStoreItemController.Instance.BulletModelsDidUpdate -= udpateBullets;
+      StoneBlastCoinsDataManager.Instance.CoinsDidUpdate -= coinsDidUpdate;
       WindowManagerV2.CloseView((int)UMPSDKLib.ViewKey.bullet);
       // 战车 表情 
       MonoSingleton<LoadScene>.Instance.RefreshTankIfNeeded(StoneBlastBulletStoreItemController.Instance.CurrentSelectedBullet.tankId);

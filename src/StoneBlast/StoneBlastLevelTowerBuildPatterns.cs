@@ -2,6 +2,7 @@ namespace StoneBlast
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using UnityEngine;
     using YamlDotNet.Serialization;
 
@@ -65,7 +66,7 @@ namespace StoneBlast
                 List<float> list = new List<float>();
                 foreach (string str2 in str.Split(separator))
                 {
-                    list.Add(Convert.ToSingle(str2));
+                    list.Add(Convert.ToSingle(str2, CultureInfo.InvariantCulture));
                 }
                 this.mModelScales[key] = list;
                 string str3 = strArray[1];
@@ -78,8 +79,8 @@ namespace StoneBlast
                 this.mModelRotations[key] = list2;
                 char[] chArray3 = new char[] { ',' };
                 string[] strArray4 = strArray[2].Split(chArray3);
-                float x = Convert.ToSingle(strArray4[0]);
-                float y = Convert.ToSingle(strArray4[1]);
+                float x = Convert.ToSingle(strArray4[0], CultureInfo.InvariantCulture);
+                float y = Convert.ToSingle(strArray4[1], CultureInfo.InvariantCulture);
                 this.mOffsets[key] = new UnityEngine.Vector2(x, y);
             }
         }

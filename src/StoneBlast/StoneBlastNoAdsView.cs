@@ -43,13 +43,14 @@ namespace StoneBlast
             Singleton<EventLogger>.Instance.LogEvent("click_no_ads_windows", "action", (isForceShow ? "force_show_" : "no_ads_button_") + "buy");
 
             loadingImage.gameObject.SetActive(true);
-            // Spins the spinner 90 degrees every 0.25 s with no end; it is only hidden, not
-            // killed, when the result arrives.
+            // Spins the spinner 90 degrees every 0.25 s with no end; it is killed and hidden when
+            // the result arrives.
             loadingImage.transform.GetChild(0).GetComponent<RectTransform>().DORotate(new Vector3(0, 0, -90), 0.25f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
             StoneBlastIAPManager.Instance.RemoveAd((bool success, string msg) =>
            {
                // A failed purchase is logged with its message appended to the event value.
                Singleton<EventLogger>.Instance.LogEvent("buy_no_ads", "result", success ? "no_ads" : "no_ads_" + msg);
+               loadingImage.transform.GetChild(0).DOKill();
                loadingImage.gameObject.SetActive(false);
                if (!success)
                {

@@ -3,6 +3,7 @@ namespace StoneBlast
     using DG.Tweening;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using UnityEngine;
     using LitJson;
 
@@ -102,7 +103,7 @@ namespace StoneBlast
             ObstacleMovingPhase phase = new ObstacleMovingPhase();
             string[] strArray = phaseString.Split(new char[] { ',' });
             int num = Convert.ToInt32(strArray[0]);
-            float num2 = Convert.ToSingle(strArray[1]);
+            float num2 = Convert.ToSingle(strArray[1], CultureInfo.InvariantCulture);
             int num3 = Convert.ToInt32(strArray[2]);
             // The direction follows the sign of the combined start and target speed. When that sum
             // is exactly 0, Mathf.Sign returns +1.

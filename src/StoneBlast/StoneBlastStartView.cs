@@ -42,6 +42,7 @@ namespace StoneBlast
         Sprite energyBg;
         Sprite energyFullBg;
         private float energyAmount;
+        private bool dataBound;
         /// <summary>
         /// 所有关卡显示
         /// </summary>
@@ -82,10 +83,14 @@ namespace StoneBlast
             Material currentMaterial = StoneBlastGameResourceLoader.LoadMaterial(Singleton<StoneBlastDataManager>.Instance.GetLevelData(Singleton<StoneBlastGameManager>.Instance.CurrentLevel).Theme.StoneMaterials[1]);
             currentLevelLabel.color = currentMaterial.color;
 
-            // Each call to BecomeReady subscribes another full set of handlers.
             updateAllData();
-            bindingDataUpdating();
-            stageProgress.UpdateProgress();
+            // The handlers are subscribed on the first call only; later rounds reuse them.
+            if (!dataBound)
+            {
+                bindingDataUpdating();
+                stageProgress.UpdateProgress();
+                dataBound = true;
+            }
 
             settingButton.SetActive(true);
             bestScoreLabel.gameObject.SetActive(true);
@@ -270,7 +275,7 @@ namespace StoneBlast
 
             Singleton<StoneBlastGameManager>.Instance.BestScoreDidUpdate += score =>
             {
-                bestScoreLabel.text = score.ToString();
+                bestScoreLabel.text = "BEST " + score.ToString();
             };
 
             Singleton<StoneBlastCoinsDataManager>.Instance.CoinsDidUpdate += coins =>
@@ -315,7 +320,7 @@ namespace StoneBlast
                 
                 if (energyAnimation != null)
                 {
-                    energyAnimation.Pause();
+                    energyAnimation.Kill();
                     fullEnergy.GetComponent<RectTransform>().localScale = Vector3.one;
                 }
             }

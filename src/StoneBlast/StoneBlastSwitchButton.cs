@@ -96,6 +96,8 @@ namespace StoneBlast
     public void ConfigSwitcher(bool isOn)
     {
       m_IsOn = isOn;
+      m_ToggleRectTransform.DOKill();
+      m_BackgroundImageOn.DOKill();
       StartCoroutine(ConfigUI());
     }
 

@@ -105,9 +105,9 @@ public class LevelDataTests
     {
         TestHost.Reset();
         StoneBlastObstaclePatterns patterns = new StoneBlastObstaclePatterns();
-        List<ObstacleMovingPhase> forward = patterns.GetObstacleRotaionPattern(5);
+        List<ObstacleMovingPhase> forward = patterns.GetObstacleRotationPattern(5);
         float firstDistance = forward[0].Distance;
-        List<ObstacleMovingPhase> reversed = patterns.GetObstacleRotaionPattern(25);
+        List<ObstacleMovingPhase> reversed = patterns.GetObstacleRotationPattern(25);
         Assert.Equal(forward.Count, reversed.Count);
         for (int i = 0; i < forward.Count; i++)
         {
@@ -115,7 +115,7 @@ public class LevelDataTests
             Assert.Equal(-forward[i].TargetSpeed, reversed[i].TargetSpeed);
             Assert.Equal(forward[i].Duration, reversed[i].Duration);
         }
-        Assert.Equal(firstDistance, patterns.GetObstacleRotaionPattern(5)[0].Distance);
+        Assert.Equal(firstDistance, patterns.GetObstacleRotationPattern(5)[0].Distance);
     }
 
     [Fact]

@@ -33,8 +33,8 @@ namespace StoneBlast
             if (string.IsNullOrEmpty(configString))
 
                 return null;
-            string[] strArray = configString.Split(new char[] { '$' });
-            return new ObstacleConfig { type = Convert.ToInt32(strArray[0]), moving_pattern = Convert.ToInt32(strArray[1]), initial_position = Convert.ToInt32(strArray[2])
+            string[] fields = configString.Split(new char[] { '$' });
+            return new ObstacleConfig { type = Convert.ToInt32(fields[0]), moving_pattern = Convert.ToInt32(fields[1]), initial_position = Convert.ToInt32(fields[2])
                };
         }
     }
@@ -60,8 +60,8 @@ namespace StoneBlast
             {
                 return null;
             }
-            string[] strArray = configString.Split(new char[] { '$' });
-            return new LevelTowerConfig { shape_pattern = Convert.ToInt32(strArray[0]), model_pattern = Convert.ToInt32(strArray[1]), height = Convert.ToInt32(strArray[2]) };
+            string[] fields = configString.Split(new char[] { '$' });
+            return new LevelTowerConfig { shape_pattern = Convert.ToInt32(fields[0]), model_pattern = Convert.ToInt32(fields[1]), height = Convert.ToInt32(fields[2]) };
         }
     }
 
@@ -111,23 +111,20 @@ namespace StoneBlast
                 return null;
             }
             LevelPlatformConfig config = new LevelPlatformConfig();
-            string[] strArray = configString.Split(new char[] { '^' });
-            string str = strArray[0];
+            string[] parts = configString.Split(new char[] { '^' });
+            string obstaclesString = parts[0];
             char[] separator = new char[] { '&' };
-            foreach (string str2 in str.Split(separator))
+            foreach (string obstacleString in obstaclesString.Split(separator))
             {
-                ObstacleConfig item = ObstacleConfig.FromString(str2);
-                if (item != null)
+                ObstacleConfig obstacle = ObstacleConfig.FromString(obstacleString);
+                if (obstacle != null)
                 {
-                    config.obstacles.Add(item);
+                    config.obstacles.Add(obstacle);
                 }
             }
-            string str3 = strArray[1];
-            config.tower = LevelTowerConfig.FromString(str3);
-            string str4 = strArray[2];
-            config.circleCount = Convert.ToInt32(str4);
-            string str5 = strArray[3];
-            config.cloudCount = Convert.ToInt32(str5);
+            config.tower = LevelTowerConfig.FromString(parts[1]);
+            config.circleCount = Convert.ToInt32(parts[2]);
+            config.cloudCount = Convert.ToInt32(parts[3]);
             return config;
         }
     }
@@ -168,19 +165,19 @@ namespace StoneBlast
                 return null;
             }
             LevelBuildConfig config = new LevelBuildConfig();
-            string[] strArray = configString.Split(new char[] { '@' });
-            string str = strArray[0];
-            string str2 = strArray[1];
+            string[] parts = configString.Split(new char[] { '@' });
+            string platformsString = parts[0];
+            string themeString = parts[1];
             char[] separator = new char[] { '!' };
-            foreach (string str3 in str.Split(separator))
+            foreach (string platformString in platformsString.Split(separator))
             {
-                LevelPlatformConfig item = LevelPlatformConfig.FromString(str3);
-                if (item != null)
+                LevelPlatformConfig platform = LevelPlatformConfig.FromString(platformString);
+                if (platform != null)
                 {
-                    config.platforms.Add(item);
+                    config.platforms.Add(platform);
                 }
             }
-            config.theme = Convert.ToInt32(str2);
+            config.theme = Convert.ToInt32(themeString);
             return config;
         }
     }

@@ -43,24 +43,24 @@ namespace StoneBlast
         {
             TextAsset asset = Resources.Load("stone_blast_level_themes") as TextAsset;
             JsonData data = JsonMapper.ToObject<JsonData>(asset.text)["themes"];
-            foreach (object data2 in data)
+            foreach (object themeEntry in data)
             {
-                string str = data2.ToString();
+                string themeString = themeEntry.ToString();
                 char[] separator = new char[] { '-' };
-                string[] strArray2 = str.Split(separator);
-                StoneBlastLevelTheme item = new StoneBlastLevelTheme();
-                Color c;
-                ColorUtility.TryParseHtmlString(strArray2[0].ToString(), out c);
-                item.FogColor = c;
-                item.BackgroundMaterial = strArray2[1].ToString();
-                item.PlatformMaterial = strArray2[2].ToString();
-                item.ObstacleMaterial = strArray2[3].ToString();
-                char[] chArray2 = new char[] { ',' };
-                item.StoneMaterials = new List<string>(strArray2[4].ToString().Split(chArray2));
-                Color color2;
-                ColorUtility.TryParseHtmlString(strArray2[5].ToString(), out color2);
-                item.UIColor = color2;
-                this.mThemes.Add(item);
+                string[] parts = themeString.Split(separator);
+                StoneBlastLevelTheme theme = new StoneBlastLevelTheme();
+                Color fogColor;
+                ColorUtility.TryParseHtmlString(parts[0], out fogColor);
+                theme.FogColor = fogColor;
+                theme.BackgroundMaterial = parts[1];
+                theme.PlatformMaterial = parts[2];
+                theme.ObstacleMaterial = parts[3];
+                char[] stoneSeparator = new char[] { ',' };
+                theme.StoneMaterials = new List<string>(parts[4].Split(stoneSeparator));
+                Color uiColor;
+                ColorUtility.TryParseHtmlString(parts[5], out uiColor);
+                theme.UIColor = uiColor;
+                this.mThemes.Add(theme);
             }
         }
 
@@ -72,16 +72,16 @@ namespace StoneBlast
         {
             StoneBlastLevelBuildData data = new StoneBlastLevelBuildData();
             List<LevelPlatformConfig> platforms = buildConfig.platforms;
-            List<StoneArrangement> list2 = new List<StoneArrangement>();
-            List<ObstacleArrangement> list3 = new List<ObstacleArrangement>();
+            List<StoneArrangement> stoneArrangements = new List<StoneArrangement>();
+            List<ObstacleArrangement> obstacleArrangements = new List<ObstacleArrangement>();
             for (int i = 0; i < platforms.Count; i++)
             {
                 LevelPlatformConfig platformConfig = platforms[i];
-                list2.Add(this.getStoneArrangement(platformConfig));
-                list3.Add(this.getObstacleArrangement(platformConfig));
+                stoneArrangements.Add(this.getStoneArrangement(platformConfig));
+                obstacleArrangements.Add(this.getObstacleArrangement(platformConfig));
             }
-            data.StoneArrangements = list2;
-            data.ObstacleArrangements = list3;
+            data.StoneArrangements = stoneArrangements;
+            data.ObstacleArrangements = obstacleArrangements;
             data.Theme = this.GetTheme(buildConfig.theme);
             return data;
         }
@@ -94,15 +94,15 @@ namespace StoneBlast
         public StoneArrangement getStoneArrangement(LevelPlatformConfig platformConfig)
         {
             StoneArrangement arrangement = new StoneArrangement();
-            List<Stone> list = new List<Stone>();
-            List<StoneBlastCloudDate> Clouds = new List<StoneBlastCloudDate>();
-            arrangement.Stones = list;
-            arrangement.Clouds = Clouds;
+            List<Stone> stones = new List<Stone>();
+            List<StoneBlastCloudDate> clouds = new List<StoneBlastCloudDate>();
+            arrangement.Stones = stones;
+            arrangement.Clouds = clouds;
             List<string> modelIds = this.mTowerBuildPatterns.ModelIds(platformConfig.tower.model_pattern);
             List<float> shapesScale = this.mTowerBuildPatterns.ModelScales(platformConfig.tower.shape_pattern);
             List<int> rotations = this.mTowerBuildPatterns.Rotations(platformConfig.tower.shape_pattern);
             Vector2 rotationCenterOffset = this.mTowerBuildPatterns.Offset(platformConfig.tower.shape_pattern);
-            int num2 = 0;
+            int rotation = 0;
             // cloudCount is used as a group index, not as a number of clouds. It must be below the
             // number of cloud groups.
             int cloudIndex = platformConfig.cloudCount;
@@ -114,19 +114,19 @@ namespace StoneBlast
                 cloud.CloudId = Singleton<StoneBlastDataManager>.Instance.cloudConfig.Groups[cloudIndex].Clouds[j].CloudId;
                 cloud.CloudPostion = Singleton<StoneBlastDataManager>.Instance.cloudConfig.Groups[cloudIndex].Clouds[j].CloudPostion;
                 cloud.CloudScal = Singleton<StoneBlastDataManager>.Instance.cloudConfig.Groups[cloudIndex].Clouds[j].CloudScal;
-                Clouds.Add(cloud);
+                clouds.Add(cloud);
 
             }
             for (int i = 0; i < platformConfig.tower.height; i++)
             {
-                Stone item = new Stone();
-                item.ModelId = modelIds[i % modelIds.Count];
-                float num4 = shapesScale[i % shapesScale.Count];
-                item.Scale = new Vector3(num4, 1f, num4);
-                num2 += rotations[i % rotations.Count];
-                item.Rotation = num2;
-                item.Offset = rotationCenterOffset;
-                list.Add(item);
+                Stone stone = new Stone();
+                stone.ModelId = modelIds[i % modelIds.Count];
+                float scale = shapesScale[i % shapesScale.Count];
+                stone.Scale = new Vector3(scale, 1f, scale);
+                rotation += rotations[i % rotations.Count];
+                stone.Rotation = rotation;
+                stone.Offset = rotationCenterOffset;
+                stones.Add(stone);
             }
             return arrangement;
         }
@@ -134,18 +134,18 @@ namespace StoneBlast
         public ObstacleArrangement getObstacleArrangement(LevelPlatformConfig platformConfig)
         {
             List<ObstacleConfig> obstacles = platformConfig.obstacles;
-            List<Obstacle> list2 = new List<Obstacle>();
+            List<Obstacle> obstacleList = new List<Obstacle>();
             for (int i = 0; i < obstacles.Count; i++)
             {
-                ObstacleConfig config = obstacles[i];
-                Obstacle item = new Obstacle();
-                item.ID = this.mObstacleRotationPatterns.GetModelName(config.type);
-                item.MovingPhases = this.mObstacleRotationPatterns.GetObstacleRotaionPattern(config.moving_pattern);
+                ObstacleConfig obstacleConfig = obstacles[i];
+                Obstacle obstacle = new Obstacle();
+                obstacle.ID = this.mObstacleRotationPatterns.GetModelName(obstacleConfig.type);
+                obstacle.MovingPhases = this.mObstacleRotationPatterns.GetObstacleRotationPattern(obstacleConfig.moving_pattern);
                 // A negative angle about Y; initial_position is in degrees.
-                item.InitialRotation = Quaternion.AngleAxis((float) -config.initial_position, new Vector3(0f, 1f, 0f));
-                list2.Add(item);
+                obstacle.InitialRotation = Quaternion.AngleAxis(-obstacleConfig.initial_position, Vector3.up);
+                obstacleList.Add(obstacle);
             }
-            return new ObstacleArrangement { Obstacles =list2,ObstacleCircles = platformConfig.circleCount };
+            return new ObstacleArrangement { Obstacles =obstacleList,ObstacleCircles = platformConfig.circleCount };
         }
     }
 }

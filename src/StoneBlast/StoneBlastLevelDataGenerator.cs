@@ -82,13 +82,13 @@ namespace StoneBlast
             // Levels not covered by any key get no platforms.
             foreach (string key in data.Keys)
             {
-                string levelRngIndex = key.ToString();
-                string[] strArray = levelRngIndex.Split(new char[] { '-' });
-                int num = Convert.ToInt32(strArray[0]);
-                int num2 = Convert.ToInt32(strArray[1]);
-                for (int i = num - 1; i < num2; i++)
+                string levelRange = key.ToString();
+                string[] bounds = levelRange.Split(new char[] { '-' });
+                int firstLevel = Convert.ToInt32(bounds[0]);
+                int lastLevel = Convert.ToInt32(bounds[1]);
+                for (int i = firstLevel - 1; i < lastLevel; i++)
                 {
-                    this.populatePlatformData(i, data[levelRngIndex].ToString());
+                    this.populatePlatformData(i, data[levelRange].ToString());
                 }
             }
         }
@@ -97,11 +97,11 @@ namespace StoneBlast
         {
             // Shared pool of patterns; each layer takes one out, and the pool refills once it is
             // empty.
-            List<int> list = this.allMovingPatternList();
+            List<int> movingPatterns = this.allMovingPatternList();
             for (int i = 0; i < this.mTotalLevelCount; i++)
             {
-                LevelBuildConfig config = this.mLevelConfigs[i];
-                foreach (LevelPlatformConfig config2 in config.platforms)
+                LevelBuildConfig levelConfig = this.mLevelConfigs[i];
+                foreach (LevelPlatformConfig platform in levelConfig.platforms)
                 {
                     int obstacleLayersCount = this.getObstacleLayersCount(i);
                     int obstaclesCount = this.getObstaclesCount(i);
@@ -109,29 +109,29 @@ namespace StoneBlast
                     {
                         obstaclesCount = Math.Min(obstaclesCount, this.mObstacleGenerator.maxObstacleCountInSingleLayer);
                     }
-                    config2.obstacles = this.mObstacleGenerator.generateObstacles(i, obstacleLayersCount, obstaclesCount);
-                    config2.circleCount = obstacleLayersCount;
+                    platform.obstacles = this.mObstacleGenerator.generateObstacles(i, obstacleLayersCount, obstaclesCount);
+                    platform.circleCount = obstacleLayersCount;
                     // For the first 80 levels, every obstacle on a platform uses pattern i%40, so
                     // levels 0..39 and 40..79 use the same patterns in the same order.
                     if ((i >= 0) && (i < 80))
                     {
-                        foreach (ObstacleConfig config3 in config2.obstacles)
+                        foreach (ObstacleConfig obstacle in platform.obstacles)
                         {
-                            config3.moving_pattern = i % StoneBlastObstaclePatterns.k_TotalPatternCount;
+                            obstacle.moving_pattern = i % StoneBlastObstaclePatterns.k_TotalPatternCount;
                         }
                     }
                     else
                     {
-                        List<int> list2 = new List<int>();
+                        List<int> layerPatterns = new List<int>();
                         for (int j = 0; j < obstacleLayersCount; j++)
                         {
-                            list2.Add(this.takeRandomMovingPatternOut(list));
+                            layerPatterns.Add(this.takeRandomMovingPatternOut(movingPatterns));
                         }
-                        foreach (ObstacleConfig config4 in config2.obstacles)
+                        foreach (ObstacleConfig obstacle in platform.obstacles)
                         {
                             // layerIndex must be below the number of layers, and every obstacle in
                             // a layer shares that layer's pattern.
-                            config4.moving_pattern = list2[config4.layerIndex];
+                            obstacle.moving_pattern = layerPatterns[obstacle.layerIndex];
                         }
                     }
                 }
@@ -146,9 +146,7 @@ namespace StoneBlast
                 return 1;
             }
             // Random.Range for ints excludes the upper bound, so this gives 1 or 2 layers.
-            int num = UnityEngine.Random.Range(1, 3);
-
-            return num;
+            return UnityEngine.Random.Range(1, 3);
         }
 
         private int getObstaclesCount(int levelIndex)
@@ -185,80 +183,80 @@ namespace StoneBlast
         {
             TextAsset asset = Resources.Load("DataGeneration/stone_tower_possible_combination_config") as TextAsset;
             List<List<int>> combinations = JsonMapper.ToObject<TowerCombinationConfig>(asset.text).combinations;
-            int count = combinations[0].Count;
+            int shapeCount = combinations[0].Count;
             this.generateFirst30LevelTower(combinations);
-            HashSet<int> set = new HashSet<int>();
+            HashSet<int> usedPairs = new HashSet<int>();
             for (int i = 30; i < this.mTotalLevelCount; i++)
             {
                 // Pairs of model and shape are not repeated within each block of 30 levels.
-                if (set.Count >= 30)
+                if (usedPairs.Count >= 30)
                 {
-                    set.Clear();
+                    usedPairs.Clear();
                 }
-                int num2 = 0;
-                int num3 = 0;
+                int modelIndex = 0;
+                int shapeIndex = 0;
                 while (true)
                 {
                     // Only models 0 to 27 are picked. If a model has no allowed shape, or every
                     // pair is already used, the loop tries again; it would never end if no unused
                     // pair could be picked.
-                    num2 = UnityEngine.Random.Range(0, 28);
-                    List<int> list2 = this.availableShapeIndexForModel(num2, combinations);
-                    if (list2.Count > 0)
+                    modelIndex = UnityEngine.Random.Range(0, 28);
+                    List<int> shapes = this.availableShapeIndexForModel(modelIndex, combinations);
+                    if (shapes.Count > 0)
                     {
-                        num3 = list2[UnityEngine.Random.Range(0, list2.Count)];
+                        shapeIndex = shapes[UnityEngine.Random.Range(0, shapes.Count)];
                         // Encodes the pair as one key, using the width of the combination rows so
                         // that different pairs never share a key.
-                        int item = (num2 * count) + num3;
-                        if (!set.Contains(item))
+                        int pairKey = (modelIndex * shapeCount) + shapeIndex;
+                        if (!usedPairs.Contains(pairKey))
                         {
-                            set.Add(item);
+                            usedPairs.Add(pairKey);
                             break;
                         }
                     }
                 }
-                LevelBuildConfig config = this.mLevelConfigs[i];
-                foreach (LevelPlatformConfig config2 in config.platforms)
+                LevelBuildConfig levelConfig = this.mLevelConfigs[i];
+                foreach (LevelPlatformConfig platform in levelConfig.platforms)
                 {
                     // All platforms in a level share one tower model and one shape.
-                    config2.tower.model_pattern = num2;
-                    config2.tower.shape_pattern = num3;
+                    platform.tower.model_pattern = modelIndex;
+                    platform.tower.shape_pattern = shapeIndex;
                 }
             }
         }
 
         private void generateFirst30LevelTower(List<List<int>> combinations)
         {
-            int count = combinations[0].Count;
+            int shapeCount = combinations[0].Count;
             // The first 30 levels pick only from models 16 to 28, with no repeated pair among
             // them.
-            List<int> otherModelIndex = this.BuildeIndexList(16, 28);
-            HashSet<int> set2 = new HashSet<int>();
+            List<int> otherModelIndex = this.BuildIndexList(16, 28);
+            HashSet<int> usedPairs = new HashSet<int>();
             for (int i = 0; i < 30; i++)
             {
-                int num3 = 0;
-                int num4 = 0;
+                int modelIndex = 0;
+                int shapeIndex = 0;
                 while (true)
                 {
                     int index = UnityEngine.Random.Range(0, otherModelIndex.Count);
-                    num3 = otherModelIndex[index];
-                    List<int> list2 = this.availableShapeIndexForModel(num3, combinations);
-                    if (list2.Count > 0)
+                    modelIndex = otherModelIndex[index];
+                    List<int> shapes = this.availableShapeIndexForModel(modelIndex, combinations);
+                    if (shapes.Count > 0)
                     {
-                        num4 = list2[UnityEngine.Random.Range(0, list2.Count)];
-                        int item = (num3 * count) + num4;
-                        if (!set2.Contains(item))
+                        shapeIndex = shapes[UnityEngine.Random.Range(0, shapes.Count)];
+                        int pairKey = (modelIndex * shapeCount) + shapeIndex;
+                        if (!usedPairs.Contains(pairKey))
                         {
-                            set2.Add(item);
+                            usedPairs.Add(pairKey);
                             break;
                         }
                     }
                 }
-                LevelBuildConfig config = this.mLevelConfigs[i];
-                foreach (LevelPlatformConfig config2 in config.platforms)
+                LevelBuildConfig levelConfig = this.mLevelConfigs[i];
+                foreach (LevelPlatformConfig platform in levelConfig.platforms)
                 {
-                    config2.tower.model_pattern = num3;
-                    config2.tower.shape_pattern = num4;
+                    platform.tower.model_pattern = modelIndex;
+                    platform.tower.shape_pattern = shapeIndex;
                 }
             }
         }
@@ -280,9 +278,9 @@ namespace StoneBlast
                 layerPatterns.AddRange(this.allMovingPatternList());
             }
             int index = UnityEngine.Random.Range(0, layerPatterns.Count);
-            int num2 = layerPatterns[index];
+            int pattern = layerPatterns[index];
             layerPatterns.RemoveAt(index);
-            return num2;
+            return pattern;
         }
 
         private List<int> allMovingPatternList()
@@ -301,51 +299,51 @@ namespace StoneBlast
         /// </summary>
         private void populatePlatformData(int levelIndex, string configString)
         {
-            string[] strArray = configString.Split(new char[] { '#' });
-            List<int> list = new List<int>();
-            foreach (string str in strArray[0].Split(new char[] { ',' }))
+            string[] parts = configString.Split(new char[] { '#' });
+            List<int> platformCounts = new List<int>();
+            foreach (string count in parts[0].Split(new char[] { ',' }))
             {
-                list.Add(Convert.ToInt32(str));
+                platformCounts.Add(Convert.ToInt32(count));
             }
-            List<int> list2 = new List<int>();
-            foreach (string str2 in strArray[1].Split(new char[] { ',' }))
+            List<int> weights = new List<int>();
+            foreach (string weight in parts[1].Split(new char[] { ',' }))
             {
-                list2.Add(Convert.ToInt32(str2));
+                weights.Add(Convert.ToInt32(weight));
             }
-            List<int> list3 = new List<int>();
+            List<int> heightLimit = new List<int>();
             //height limit
-            foreach (string str3 in strArray[2].Split(new char[] { ',' }))
+            foreach (string height in parts[2].Split(new char[] { ',' }))
             {
-                list3.Add(Convert.ToInt32(str3));
+                heightLimit.Add(Convert.ToInt32(height));
             }
-            LevelBuildConfig config = this.mLevelConfigs[levelIndex];
-            int item = UnityEngine.Random.Range(0, 0x65);
-            int num = 2;
-            int num2 = 0;
-            for (int i = 0; i < list2.Count; i++)
+            LevelBuildConfig levelConfig = this.mLevelConfigs[levelIndex];
+            int roll = UnityEngine.Random.Range(0, 101);
+            int platformCount = 2;
+            int weightSum = 0;
+            for (int i = 0; i < weights.Count; i++)
             {
-                num2 += list2[i];
-                if (item <= num2)
+                weightSum += weights[i];
+                if (roll <= weightSum)
                 {
-                    num = list[i];
-                    UnityEngine.Debug.Log("platform count " + num);
+                    platformCount = platformCounts[i];
+                    UnityEngine.Debug.Log("platform count " + platformCount);
                     break;
                 }
             }
-            for (int j = 0; j < num; j++)
+            for (int j = 0; j < platformCount; j++)
             {
-                LevelPlatformConfig item2 = new LevelPlatformConfig();
+                LevelPlatformConfig platform = new LevelPlatformConfig();
                 // Both height bounds are inclusive. The cloud group index is 0 to 3, so at least 4
                 // cloud groups must exist.
-                int num5 = UnityEngine.Random.Range(list3[0], list3[1] + 1);
-                int num6 = UnityEngine.Random.Range(0, 4);
-                item2.cloudCount = num6;
-                item2.tower.height = num5;
-                config.platforms.Add(item2);
+                int height = UnityEngine.Random.Range(heightLimit[0], heightLimit[1] + 1);
+                int cloudCount = UnityEngine.Random.Range(0, 4);
+                platform.cloudCount = cloudCount;
+                platform.tower.height = height;
+                levelConfig.platforms.Add(platform);
             }
         }
 
-        private List<int> BuildeIndexList(int from, int to)
+        private List<int> BuildIndexList(int from, int to)
         {
             List<int> list = new List<int>();
             for (int i = from; i <= to; i++)
@@ -360,16 +358,16 @@ namespace StoneBlast
         /// </summary>
         private List<int> availableShapeIndexForModel(int modelIndex, List<List<int>> combinations)
         {
-            List<int> list = new List<int>();
-            List<int> list2 = combinations[modelIndex];
-            for (int i = 0; i < list2.Count; i++)
+            List<int> shapes = new List<int>();
+            List<int> row = combinations[modelIndex];
+            for (int i = 0; i < row.Count; i++)
             {
-                if (list2[i] == 1)
+                if (row[i] == 1)
                 {
-                    list.Add(i);
+                    shapes.Add(i);
                 }
             }
-            return list;
+            return shapes;
         }
 
         public class TowerCombinationConfig

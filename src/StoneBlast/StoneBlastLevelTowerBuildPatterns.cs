@@ -59,28 +59,26 @@ namespace StoneBlast
         {
             foreach (KeyValuePair<string, string> pair in shapes)
             {
-                string[] strArray = pair.Value.Split(new char[] { '#' });
+                string[] parts = pair.Value.Split(new char[] { '#' });
                 int key = Convert.ToInt32(pair.Key);
-                string str = strArray[0];
+                string scalesString = parts[0];
                 char[] separator = new char[] { ',' };
-                List<float> list = new List<float>();
-                foreach (string str2 in str.Split(separator))
+                List<float> scales = new List<float>();
+                foreach (string scale in scalesString.Split(separator))
                 {
-                    list.Add(Convert.ToSingle(str2, CultureInfo.InvariantCulture));
+                    scales.Add(Convert.ToSingle(scale, CultureInfo.InvariantCulture));
                 }
-                this.mModelScales[key] = list;
-                string str3 = strArray[1];
-                char[] chArray2 = new char[] { ',' };
-                List<int> list2 = new List<int>();
-                foreach (string str4 in str3.Split(chArray2))
+                this.mModelScales[key] = scales;
+                string rotationsString = parts[1];
+                List<int> rotations = new List<int>();
+                foreach (string rotation in rotationsString.Split(separator))
                 {
-                    list2.Add(Convert.ToInt32(str4));
+                    rotations.Add(Convert.ToInt32(rotation));
                 }
-                this.mModelRotations[key] = list2;
-                char[] chArray3 = new char[] { ',' };
-                string[] strArray4 = strArray[2].Split(chArray3);
-                float x = Convert.ToSingle(strArray4[0], CultureInfo.InvariantCulture);
-                float y = Convert.ToSingle(strArray4[1], CultureInfo.InvariantCulture);
+                this.mModelRotations[key] = rotations;
+                string[] offset = parts[2].Split(separator);
+                float x = Convert.ToSingle(offset[0], CultureInfo.InvariantCulture);
+                float y = Convert.ToSingle(offset[1], CultureInfo.InvariantCulture);
                 this.mOffsets[key] = new UnityEngine.Vector2(x, y);
             }
         }

@@ -34,32 +34,32 @@ namespace StoneBlast
         }
 
         /// <summary>
-        /// No bounds check; type must be a valid index into the models list.
+        /// No bounds check; the index must point into the models list.
         /// </summary>
         public string GetModelName(int index)
         {
             return this.mObstacleModels[index];
         }
 
-        public List<ObstacleMovingPhase> GetObstacleRotaionPattern(int patternIndex)
+        public List<ObstacleMovingPhase> GetObstacleRotationPattern(int patternIndex)
         {
             // Makes new phase objects with the distance and speed negated, so the stored patterns
             // stay unchanged.
             if (patternIndex >= k_ReverseRotationCycle)
             {
                 int index = patternIndex % k_ReverseRotationCycle;
-                List<ObstacleMovingPhase> list = this.mMovingPatterns[index];
-                List<ObstacleMovingPhase> list2 = new List<ObstacleMovingPhase>();
-                foreach (ObstacleMovingPhase phase in list)
+                List<ObstacleMovingPhase> storedPhases = this.mMovingPatterns[index];
+                List<ObstacleMovingPhase> reversedPhases = new List<ObstacleMovingPhase>();
+                foreach (ObstacleMovingPhase phase in storedPhases)
                 {
-                    ObstacleMovingPhase item = new ObstacleMovingPhase();
-                    item.Duration = phase.Duration;
-                    item.Distance = -phase.Distance;
-                    item.Ease = phase.Ease;
-                    item.TargetSpeed = -phase.TargetSpeed;
-                    list2.Add(item);
+                    ObstacleMovingPhase reversedPhase = new ObstacleMovingPhase();
+                    reversedPhase.Duration = phase.Duration;
+                    reversedPhase.Distance = -phase.Distance;
+                    reversedPhase.Ease = phase.Ease;
+                    reversedPhase.TargetSpeed = -phase.TargetSpeed;
+                    reversedPhases.Add(reversedPhase);
                 }
-                return list2;
+                return reversedPhases;
             }
             return this.mMovingPatterns[patternIndex];
         }
@@ -78,19 +78,19 @@ namespace StoneBlast
 
         private void mParsePatternConfig(ObstaclePatternConfig config)
         {
-            foreach (List<string> list in config.patterns)
+            foreach (List<string> phaseStrings in config.patterns)
             {
-                List<ObstacleMovingPhase> item = new List<ObstacleMovingPhase>();
+                List<ObstacleMovingPhase> pattern = new List<ObstacleMovingPhase>();
                 // Each phase starts at the previous phase's target speed. The first phase starts
                 // from 0.
-                ObstacleMovingPhase phase = null;
-                foreach (string str in list)
+                ObstacleMovingPhase previousPhase = null;
+                foreach (string phaseString in phaseStrings)
                 {
-                    ObstacleMovingPhase phase2 = this.mConvertToMovingPhase(str, (phase != null) ? phase.TargetSpeed : 0f);
-                    item.Add(phase2);
-                    phase = phase2;
+                    ObstacleMovingPhase phase = this.mConvertToMovingPhase(phaseString, (previousPhase != null) ? previousPhase.TargetSpeed : 0f);
+                    pattern.Add(phase);
+                    previousPhase = phase;
                 }
-                this.mMovingPatterns.Add(item);
+                this.mMovingPatterns.Add(pattern);
             }
         }
 
@@ -101,20 +101,20 @@ namespace StoneBlast
         private ObstacleMovingPhase mConvertToMovingPhase(string phaseString, float initialSpeed)
         {
             ObstacleMovingPhase phase = new ObstacleMovingPhase();
-            string[] strArray = phaseString.Split(new char[] { ',' });
-            int num = Convert.ToInt32(strArray[0]);
-            float num2 = Convert.ToSingle(strArray[1], CultureInfo.InvariantCulture);
-            int num3 = Convert.ToInt32(strArray[2]);
+            string[] fields = phaseString.Split(new char[] { ',' });
+            int ease = Convert.ToInt32(fields[0]);
+            float targetSpeed = Convert.ToSingle(fields[1], CultureInfo.InvariantCulture);
+            int distance = Convert.ToInt32(fields[2]);
             // The direction follows the sign of the combined start and target speed. When that sum
             // is exactly 0, Mathf.Sign returns +1.
-            phase.Distance = Mathf.Sign(initialSpeed + num2) * num3;
-            phase.Duration = this.mDuration(initialSpeed, num2, num3);
-            phase.TargetSpeed = num2;
-            if (num > 0)
+            phase.Distance = Mathf.Sign(initialSpeed + targetSpeed) * distance;
+            phase.Duration = this.mDuration(initialSpeed, targetSpeed, distance);
+            phase.TargetSpeed = targetSpeed;
+            if (ease > 0)
             {
                 phase.Ease = Ease.InQuad;
             }
-            else if (num == 0)
+            else if (ease == 0)
             {
                 phase.Ease = Ease.Linear;
             }
@@ -131,7 +131,7 @@ namespace StoneBlast
         /// </summary>
         private float mDuration(float initialSpeed, float targetSpeed, float distance)
         {
-            return Mathf.Abs((float) ((2f * distance) / (initialSpeed + targetSpeed)));
+            return Mathf.Abs((2f * distance) / (initialSpeed + targetSpeed));
         }
     }
 }

@@ -100,11 +100,11 @@ public class FlashBullet : MonoBehaviour
         {
             // Cubes left above the base child; with 3, targetY = 2 × (STONE_HEIGHT +
             // STONE_INTERVAL) + STONE_HEIGHT / 2.
-            int stoneHeithgt = towerBaseStone.childCount - 1;
+            int stoneHeight = towerBaseStone.childCount - 1;
 
-            Debug.Log("stone heithgt " + stoneHeithgt);
+            Debug.Log("stone height " + stoneHeight);
 
-            float targetY = (stoneHeithgt - 1) * (LoadScene.STONE_HEIGHT + LoadScene.STONE_INTERVAL) +
+            float targetY = (stoneHeight - 1) * (LoadScene.STONE_HEIGHT + LoadScene.STONE_INTERVAL) +
                             LoadScene.STONE_HEIGHT / 2f;
 
             Debug.Log("targetY " + targetY);

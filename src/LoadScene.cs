@@ -191,7 +191,7 @@ public class LoadScene : MonoSingleton<LoadScene>
 			if(completion != null){
 				completion();
 			}
-			mCurrentStage.ShowSlideProgess();
+			mCurrentStage.ShowSlideProgress();
 		});
 	}
 
@@ -251,10 +251,10 @@ public class LoadScene : MonoSingleton<LoadScene>
 		}
 	}
 	public void ShowRing(StoneBlastLevelBuildData data, int stageID){
-		int num = data.ObstacleArrangements [stageID].ObstacleCircles;
+		int circleCount = data.ObstacleArrangements [stageID].ObstacleCircles;
 		// 0 circles shows no ring, 1 the inner ring, 2 or more both rings.
-		mCurrentStage.InnerRing.gameObject.SetActive (num >= 1);
-		mCurrentStage.OutterRing.gameObject.SetActive (num >= 2);
+		mCurrentStage.InnerRing.gameObject.SetActive (circleCount >= 1);
+		mCurrentStage.OutterRing.gameObject.SetActive (circleCount >= 2);
 	}
 
 	public void ShowTank(StoneBlastLevelPlayData data){
@@ -328,7 +328,7 @@ public class LoadScene : MonoSingleton<LoadScene>
 		var camera = Tank.transform.Find ("Main Camera").transform;
 		camera.DOLocalMove (new Vector3 (0, 14.61f, -16.61f), 1).SetEase(Ease.OutQuart).OnComplete (()=>{
 			Tank.transform.DOLocalRotate (mStages[currentStage+1].transform.rotation.eulerAngles, 1).SetEase(Ease.Linear).OnComplete (()=>{
-				mCurrentStage.Didpass();
+				mCurrentStage.DidPass();
 				Singleton<EventLogger>.Instance.LogEvent("FPS", "first_move_tank", ((int)(GetFPS.FPS + 0.5f)).ToString(),"sb_first_move_tank");					
 				// The next tower grows while the camera moves back in.
 				StoneBlastGameManager.Instance.mSceneOperator.GrowTower(currentStage+1,completion);
@@ -375,7 +375,7 @@ public class LoadScene : MonoSingleton<LoadScene>
 		GameObject prefab = StoneBlastGameResourceLoader.LoadPrefab("Models/Bullets/FlashBullet");
 		Transform obj = (Instantiate(prefab, Tank.transform.GetChild(0).position,Quaternion.identity) as GameObject).transform;
 		// The flash starts at zero size and grows to 2 in 0.15 s.
-		obj.localScale=Vector3.one * 0;
+		obj.localScale=Vector3.zero;
 		obj.DOScale(Vector3.one*2,0.15f).SetEase(Ease.InQuad);
 	}
 	public void UpdateTowerLife(int towerLife){

@@ -21,7 +21,7 @@ public class StoneBlastTransitionView : MonoBehaviour
 		// reset to opaque black.
 		transition.DOFade(0, 1).OnComplete(() =>{
 			
-			WindowManagerV2.CloseView(10);
+			WindowManagerV2.CloseView(Layer.STONE_BLAST_WIN);
 			transform.GetComponent<Image>().color=new Color(0,0,0,1);
 		});
 	}

@@ -79,7 +79,7 @@ namespace StoneBlast
 
         #endregion
 
-        #region getting and configuing logic & game data
+        #region getting and configuring logic & game data
 
         private void mLoadLocalSavedData()
         {
@@ -173,7 +173,7 @@ namespace StoneBlast
             if (mStartView == null)
             {
                 // The start view is created once and reused on later levels.
-                mStartView = WindowManagerV2.ShowView("StoneBlastStartView", 10, true, titleBar: false).GetComponent<StoneBlastStartView>();
+                mStartView = WindowManagerV2.ShowView("StoneBlastStartView", Layer.STONE_BLAST_WIN, true, titleBar: false).GetComponent<StoneBlastStartView>();
             }
             mStartView.BecomeReady();
 
@@ -309,7 +309,7 @@ namespace StoneBlast
 
             mAddScore(this.GamePlayData.scoreConfig.coinScore);
 
-            CurrentStageLeftLife -= this.GamePlayData.bullet.damegeToCoins;
+            CurrentStageLeftLife -= this.GamePlayData.bullet.damageToCoins;
 
             updateTowerLife();
 
@@ -348,7 +348,7 @@ namespace StoneBlast
             TapticPlugin.TapticManager.Impact(TapticPlugin.ImpactFeedback.Light);
 
             mAddScore(this.GamePlayData.scoreConfig.chestScore);
-            CurrentStageLeftLife -= this.GamePlayData.bullet.damegeToChest;
+            CurrentStageLeftLife -= this.GamePlayData.bullet.damageToChest;
 
             updateTowerLife();
 
@@ -369,8 +369,8 @@ namespace StoneBlast
 
             // Score scales with thunder chest damage: chestScore 10 times damage 5 gives 50. Life
             // is clamped at 0.
-            mAddScore(this.GamePlayData.scoreConfig.chestScore * this.GamePlayData.thunder.damegeToChest);
-            CurrentStageLeftLife = Mathf.Max(0, CurrentStageLeftLife - this.GamePlayData.thunder.damegeToChest);
+            mAddScore(this.GamePlayData.scoreConfig.chestScore * this.GamePlayData.thunder.damageToChest);
+            CurrentStageLeftLife = Mathf.Max(0, CurrentStageLeftLife - this.GamePlayData.thunder.damageToChest);
             GameState = StoneBlastGameState.playing_interactive;
 
             resetFiredBulletsNumber();
@@ -398,13 +398,13 @@ namespace StoneBlast
                 GameState = StoneBlastGameState.game_end;
                 if (Singleton<StoneBlastIAPManager>.Instance.AdRemoved)
                 {
-                    WindowManagerV2.ShowView("StoneBlastLevelPassedView", 10, true, titleBar: true);
+                    WindowManagerV2.ShowView("StoneBlastLevelPassedView", Layer.STONE_BLAST_WIN, true, titleBar: true);
                 }
                 else
                 {
                     Singleton<GiftAdsShow.GiftAdsShowManager>.Instance.ShowAdAfterFinishStage("stone_blast_passed", CurrentLevel, (success) =>
                     {
-                        WindowManagerV2.ShowView("StoneBlastLevelPassedView", 10, true, titleBar: true);
+                        WindowManagerV2.ShowView("StoneBlastLevelPassedView", Layer.STONE_BLAST_WIN, true, titleBar: true);
                     });
                 }
 
@@ -428,9 +428,7 @@ namespace StoneBlast
             // immediately.
             MonoSingleton<DelayInvokeUtils>.Instance.DelayInvoke(() =>
             {
-                bool isVideoReady = true;
-
-                isVideoReady = GiftVideoAds.GiftVideoAdsHelper.Instance.IsVideoReady("global");
+                bool isVideoReady = GiftVideoAds.GiftVideoAdsHelper.Instance.IsVideoReady("global");
 
                 Singleton<EventLogger>.Instance.LogEvent("video_states", "state","after_game_" +( isVideoReady?"fill":"notfill"));
 
@@ -439,7 +437,7 @@ namespace StoneBlast
                 if (isVideoReady && continueTimes < Singleton<GiftClient.GiftConfigCache>.Instance.RemoteConfig.misc_config.level_save_me_times )
                 {
                     Singleton<EventLogger>.Instance.LogEvent("show_save_me_times", "", "");
-                    WindowManagerV2.ShowView("StoneBlastLevelContinueView", 10, true, titleBar: true);
+                    WindowManagerV2.ShowView("StoneBlastLevelContinueView", Layer.STONE_BLAST_WIN, true, titleBar: true);
                 }
                 else
                 {
@@ -473,24 +471,24 @@ namespace StoneBlast
             {
                 if (GiftInterstitialAds.GiftInterstitialHelper.Instance.IsInterstitialReady("global"))
                 {
-                    GiftInterstitialAds.GiftInterstitialHelper.Instance.SetInterstitialDidDismissHandler(mFinishWatchInterstitlaAfterGameFail);
+                    GiftInterstitialAds.GiftInterstitialHelper.Instance.SetInterstitialDidDismissHandler(mFinishWatchInterstitialAfterGameFail);
                     GiftInterstitialAds.GiftInterstitialHelper.Instance.ShowInterstitial("stone_blast_fail", "global");
                     mLastPlayInterAdTimeAfterFail = currentTimeSecs;
                 }
                 else
                 {
-                    WindowManagerV2.ShowView("StoneBlastLevelFailedView", 10, true, titleBar: true);
+                    WindowManagerV2.ShowView("StoneBlastLevelFailedView", Layer.STONE_BLAST_WIN, true, titleBar: true);
                 }
             }
             else
             {
-                WindowManagerV2.ShowView("StoneBlastLevelFailedView", 10, true, titleBar: true);
+                WindowManagerV2.ShowView("StoneBlastLevelFailedView", Layer.STONE_BLAST_WIN, true, titleBar: true);
             }
         }
 
-        private void mFinishWatchInterstitlaAfterGameFail(string platform, string placementKey, string placementId)
+        private void mFinishWatchInterstitialAfterGameFail(string platform, string placementKey, string placementId)
         {
-            WindowManagerV2.ShowView("StoneBlastLevelFailedView", 10, true, titleBar: true);
+            WindowManagerV2.ShowView("StoneBlastLevelFailedView", Layer.STONE_BLAST_WIN, true, titleBar: true);
         }
 
         public bool FireThunder()
@@ -526,7 +524,7 @@ namespace StoneBlast
 
         #endregion
 
-        #region pivate
+        #region private
 
         private void mAddScore(int score)
         {

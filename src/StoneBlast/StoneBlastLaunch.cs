@@ -14,7 +14,7 @@ namespace StoneBlast{
 			progress.transform.GetChild (1).GetComponent<RectTransform> ().localScale = new Vector3 (0, 1f, 1f);
 			Application.targetFrameRate = 60;
 
-			Debug.Log (string.Format ("devices resolustion {0} {1}",Screen.width,Screen.height));
+			Debug.Log (string.Format ("devices resolution {0} {1}",Screen.width,Screen.height));
 			float targetscreen_ratio = (float)Screen.height / (float)Screen.width;
 			int width = 720;
 			// Keeps the device aspect at a width of 720. For example, 1080x2340 gives 720x1560.

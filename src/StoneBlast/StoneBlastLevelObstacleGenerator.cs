@@ -68,10 +68,10 @@ namespace StoneBlast
 			List<ObstacleConfig> result = new List<ObstacleConfig> ();
             for (int i = 0; i < layerObstacleCount.Count; i++)
             {
-                int layerCountInThisLayer = layerObstacleCount[i];
-                List<int> sizes = findPossibleSize(layerCountInThisLayer, layerCount);
+                int obstacleCountInThisLayer = layerObstacleCount[i];
+                List<int> sizes = findPossibleSize(obstacleCountInThisLayer, layerCount);
                 List<int> startPositions = findPossibleStartPositions(sizes);
-                for (int j = 0; j < layerCountInThisLayer; j++)
+                for (int j = 0; j < obstacleCountInThisLayer; j++)
                 {
                     int size = sizes[j];
                     int pos = startPositions[j];
@@ -97,11 +97,11 @@ namespace StoneBlast
         {
             int minTotalAngle = minAngle[layerCount - 1];
             int maxTotalAngle = maxAngle[layerCount - 1];
-            List<int> sizeIndexs = new List<int>();
+            List<int> sizeIndexes = new List<int>();
             while (true)
             {
-                sizeIndexs = randomSizeIndexList(count);
-                int totalAngle = getTotalAngle(sizeIndexs);
+                sizeIndexes = randomSizeIndexList(count);
+                int totalAngle = getTotalAngle(sizeIndexes);
                 if (totalAngle >= minTotalAngle
                     && totalAngle <= maxTotalAngle
                     && (totalAngle + min_interval * count < 360))
@@ -110,7 +110,7 @@ namespace StoneBlast
                 }
             }
 
-            return sizeIndexs;
+            return sizeIndexes;
 
         }
 

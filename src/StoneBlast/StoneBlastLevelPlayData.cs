@@ -43,8 +43,8 @@ namespace StoneBlast
     public class WeaponPower
     {
         public int damageToStone;
-        public int damegeToCoins;
-        public int damegeToChest = 1;
+        public int damageToCoins;
+        public int damageToChest = 1;
     }
 
     public class ScoreConfig

@@ -18,14 +18,14 @@ namespace StoneBlast
             data.thunderDecreaseRate = 0.05f;
             WeaponPower thunder = new WeaponPower();
             thunder.damageToStone = 6;
-            thunder.damegeToChest = 1;
-            thunder.damegeToCoins = 1;
+            thunder.damageToChest = 1;
+            thunder.damageToCoins = 1;
             data.thunder = thunder;
 
             WeaponPower bullet = new WeaponPower();
             bullet.damageToStone = 1;
-            bullet.damegeToChest = 1;
-            bullet.damegeToCoins = 1;
+            bullet.damageToChest = 1;
+            bullet.damageToCoins = 1;
             data.bullet = bullet;
 
             ScoreConfig sc = new ScoreConfig();

@@ -19,7 +19,7 @@ namespace StoneBlast
         [SerializeField]     Sprite currentStageIcon;
         [SerializeField]     Image progressBarFillColor;
 
-        public void InitLevelProgressPoins()
+        public void InitLevelProgressPoints()
         {
             progressBarFillColor.color = currentLevelLabel.color;
             int arrangementNumber = Singleton<StoneBlastGameManager>.Instance.CurrentLevelBuildData.StoneArrangements.Count;

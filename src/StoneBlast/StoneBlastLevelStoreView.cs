@@ -28,21 +28,21 @@ namespace StoneBlast
       coinIncreasingAnimation = coinsLabel.gameObject.AddComponent<NumberIncreasingAnimation>();
       // Unsubscribed only in OnBackClick; leaving any other way keeps this handler on the
       // singleton.
-      StoneBlastBulletStoreItemController.Instance.BulletModelsDidUpdate += udpateBullets;
+      StoneBlastBulletStoreItemController.Instance.BulletModelsDidUpdate += updateBullets;
     }
     // Use this for initialization
     void Start()
     {
-      // Previews must exist before udpateBullets runs, because it walks both arrays by index.
+      // Previews must exist before updateBullets runs, because it walks both arrays by index.
       ShowBulletModel();
       updateCoinsData();
       ShowBulletItem();
       bindingDataCoins();
       // 重要的事情在这，更新子弹ui状态也应该是一种绑定的行为
-      udpateBullets();
+      updateBullets();
     }
 
-    private void udpateBullets()
+    private void updateBullets()
     {
       print("更新");
       StoneBlastBulletStoreItemController.Instance.UpdateBulletState();
@@ -119,9 +119,9 @@ namespace StoneBlast
 
     public void OnBackClick()
     {
-      StoneBlastBulletStoreItemController.Instance.BulletModelsDidUpdate -= udpateBullets;
+      StoneBlastBulletStoreItemController.Instance.BulletModelsDidUpdate -= updateBullets;
       StoneBlastCoinsDataManager.Instance.CoinsDidUpdate -= coinsDidUpdate;
-      WindowManagerV2.CloseView((int)UMPSDKLib.ViewKey.bullet);
+      WindowManagerV2.CloseView(UMPSDKLib.ViewKey.bullet);
       // 战车 表情 
       MonoSingleton<LoadScene>.Instance.RefreshTankIfNeeded(StoneBlastBulletStoreItemController.Instance.CurrentSelectedBullet.tankId);
     }

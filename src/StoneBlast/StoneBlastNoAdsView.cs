@@ -29,7 +29,7 @@ namespace StoneBlast
 
         public void OnCloseClick()
         {
-            WindowManagerV2.CloseView((int)ViewKey.noAdsVIew);
+            WindowManagerV2.CloseView(ViewKey.noAdsView);
             Singleton<EventLogger>.Instance.LogEvent("click_no_ads_windows", "action", (isForceShow ? "force_show_" : "no_ads_button_") + "close");
         }
         public void OnPurchaseNoAd()
@@ -65,7 +65,7 @@ namespace StoneBlast
                }
                else
                {
-                   WindowManagerV2.CloseView((int)ViewKey.noAdsVIew);
+                   WindowManagerV2.CloseView(ViewKey.noAdsView);
                }
            });
         }

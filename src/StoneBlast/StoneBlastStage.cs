@@ -58,10 +58,10 @@ namespace StoneBlast{
 		}
 
 		/// <summary>
-		/// Pairs with ShowSlideProgess: removes the energy handler and fades the bar out over one
+		/// Pairs with ShowSlideProgress: removes the energy handler and fades the bar out over one
 		/// second.
 		/// </summary>
-		public void Didpass(){
+		public void DidPass(){
 			Singleton<StoneBlastGameManager>.Instance.EnergyDidUpdate -= updateenergyslider;
 			foreach (var p in progressSlideBgs) {
 				var t = p.GetComponent<MeshRenderer>().material;
@@ -77,10 +77,10 @@ namespace StoneBlast{
 			UpdateSlideProgress (energy);
 		}
 		/// <summary>
-		/// Each call adds one more EnergyDidUpdate handler, so call it once per Didpass.
+		/// Each call adds one more EnergyDidUpdate handler, so call it once per DidPass.
 		/// Backgrounds start transparent and fade in. Foregrounds restart empty at the low Z.
 		/// </summary>
-		public void ShowSlideProgess(){
+		public void ShowSlideProgress(){
 			UpdateSlideProgress (Singleton<StoneBlastGameManager>.Instance.CurrentEnergy);
 			Singleton<StoneBlastGameManager>.Instance.EnergyDidUpdate += updateenergyslider;
 			foreach (var p in progressSlideBgs) {

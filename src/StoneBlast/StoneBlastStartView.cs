@@ -230,7 +230,7 @@ namespace StoneBlast
             mAnimateNoAdsButtonHide();
             mAnimateBulletStoreHide();
             // Runs after the progress object is activated.
-            stageProgress.InitLevelProgressPoins();
+            stageProgress.InitLevelProgressPoints();
         }
         /// <summary>
         /// 用来更新各种显示自这

@@ -7,6 +7,6 @@ namespace UMPSDK
     public class ViewKey
     {
         public const int bullet = Layer.STONE_BLAST_WIN;
-        public const int noAdsVIew = Layer.STONE_BLAST_WIN;
+        public const int noAdsView = Layer.STONE_BLAST_WIN;
     }
 }

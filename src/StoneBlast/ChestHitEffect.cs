@@ -32,10 +32,10 @@ namespace StoneBlast
             box.GetComponent<MeshRenderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 
             // Alternates between the two materials on successive hits.
-            var color = hitCount % 2 == 0 ? StoneBlastGameResourceLoader.LoadMaterial(mat1Name) : StoneBlastGameResourceLoader.LoadMaterial(mat2Name);
+            var material = hitCount % 2 == 0 ? StoneBlastGameResourceLoader.LoadMaterial(mat1Name) : StoneBlastGameResourceLoader.LoadMaterial(mat2Name);
             // Assigning materials gives this copy its own instances, so the colour and fade
             // changes below touch only this effect.
-            box.GetComponent<Renderer>().materials = new Material[] { color, color };
+            box.GetComponent<Renderer>().materials = new Material[] { material, material };
 
             var toScale = new Vector3(1.8f, 1.5f, 1.8f);
             effectChest.transform.DOScale(toScale, 0.25f).SetEase(Ease.Linear).OnComplete(() =>
@@ -43,7 +43,7 @@ namespace StoneBlast
                 GameObject.Destroy(effectChest);
             });
 
-            Color c = color.color;
+            Color c = material.color;
             float h, s, v;
             Color.RGBToHSV(c, out h, out s, out v);
             // Halving saturation gives a paler flash of the same hue.

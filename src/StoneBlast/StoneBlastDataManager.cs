@@ -77,7 +77,7 @@ namespace StoneBlast
             int lastSkipLineCount = 3;
             var startFrom = startGameIndex + lastSkipLineCount;
             var lastLine = startFrom + count;
-            var charCountToSkip = new Dictionary<int, string>();
+            var readConfigs = new Dictionary<int, string>();
             int configIndex = startGameIndex;
 
             using (var stream = new StreamReader(new MemoryStream(configAsset.bytes)))
@@ -93,14 +93,14 @@ namespace StoneBlast
                         // Strips spaces, quotes and commas around each line so only the config
                         // string is kept.
                         var cleaned = configString.Trim(new char[] { ' ', '"', ',' });
-                        charCountToSkip[configIndex] = cleaned;
+                        readConfigs[configIndex] = cleaned;
                         configIndex++;
                     }
                 }
 
-                foreach (var key in charCountToSkip.Keys)
+                foreach (var key in readConfigs.Keys)
                 {
-                    mConfigs[key] = charCountToSkip[key];
+                    mConfigs[key] = readConfigs[key];
                 }
             }
         }

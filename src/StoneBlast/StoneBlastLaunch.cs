@@ -15,10 +15,10 @@ namespace StoneBlast{
 			Application.targetFrameRate = 60;
 
 			Debug.Log (string.Format ("devices resolution {0} {1}",Screen.width,Screen.height));
-			float targetscreen_ratio = (float)Screen.height / (float)Screen.width;
+			float targetScreenRatio = (float)Screen.height / Screen.width;
 			int width = 720;
 			// Keeps the device aspect at a width of 720. For example, 1080x2340 gives 720x1560.
-			int height = (int)(width * targetscreen_ratio);
+			int height = (int)(width * targetScreenRatio);
 			Screen.SetResolution (width, height, true);
 			//Initialisation
 			Singleton<GiftUnityIAP.GiftIAPHelper>.Instance.ConfigServerRole(GiftUnityIAP.GiftUnityIAPServerRole.None);

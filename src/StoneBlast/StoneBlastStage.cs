@@ -62,7 +62,7 @@ namespace StoneBlast{
 		/// second.
 		/// </summary>
 		public void DidPass(){
-			Singleton<StoneBlastGameManager>.Instance.EnergyDidUpdate -= updateenergyslider;
+			Singleton<StoneBlastGameManager>.Instance.EnergyDidUpdate -= updateEnergySlider;
 			foreach (var p in progressSlideBgs) {
 				var t = p.GetComponent<MeshRenderer>().material;
 				t.DOFade(0,1);
@@ -73,7 +73,7 @@ namespace StoneBlast{
 			}
 		}
 
-		void updateenergyslider(float energy){
+		void updateEnergySlider(float energy){
 			UpdateSlideProgress (energy);
 		}
 		/// <summary>
@@ -82,7 +82,7 @@ namespace StoneBlast{
 		/// </summary>
 		public void ShowSlideProgress(){
 			UpdateSlideProgress (Singleton<StoneBlastGameManager>.Instance.CurrentEnergy);
-			Singleton<StoneBlastGameManager>.Instance.EnergyDidUpdate += updateenergyslider;
+			Singleton<StoneBlastGameManager>.Instance.EnergyDidUpdate += updateEnergySlider;
 			foreach (var p in progressSlideBgs) {
 				p.gameObject.SetActive (true);
 				var t = p.GetComponent<MeshRenderer>().material;
@@ -105,9 +105,9 @@ namespace StoneBlast{
 		public void UpdateSlideProgress(float energy){
 			foreach (var p in progressSlideFgs) {
 				float distance = progressSliderScaleRange.y - progressSliderScaleRange.x;
-				float distance2 = progressSliderPositionZRange.y - progressSliderPositionZRange.x;
+				float positionDistance = progressSliderPositionZRange.y - progressSliderPositionZRange.x;
 				p.DOScaleY (progressSliderScaleRange.x + distance*energy, 0.1f).SetEase (Ease.Linear);	
-				p.DOLocalMoveZ (progressSliderPositionZRange.x + distance2*energy, 0.1f).SetEase (Ease.Linear);
+				p.DOLocalMoveZ (progressSliderPositionZRange.x + positionDistance*energy, 0.1f).SetEase (Ease.Linear);
 			}
 		}
 		/// <summary>

@@ -58,7 +58,7 @@ namespace StoneBlast
 
             // 3000 is the start of Unity's transparent render queue range.
             mat.renderQueue = 3000;
-            transform.parent.DOScale(new Vector3(1, 1, 1), 0.15f).SetEase(Ease.Linear).OnComplete(delegate
+            transform.parent.DOScale(Vector3.one, 0.15f).SetEase(Ease.Linear).OnComplete(delegate
             {
                 transform.parent.gameObject.SetActive(false);
                 // After 0.15 s the parent is hidden and moved up two levels, out of its container.
